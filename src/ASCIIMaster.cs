@@ -1,3 +1,4 @@
+using OpenNETCF.IO.Serial;
 using System;
 using System.Text;
 using System.Threading;

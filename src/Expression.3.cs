@@ -6,22 +6,7 @@ namespace WELDEREN {
 	/// Resolves a symbol given as unit, type and name into a number and a text for display
 	/// formulas; one instance holds the current element's value and the session it evaluates for.
 	/// </summary>
-	public class Expression {
-		public const double SWVERSION = 1.00;
-		
-		private const int MAX_LOCAL = 10;
-		
-		private double MyValue;
-		private String MyText;
-
-		private Global MyGlobal;
-		private NewSceneStruct MyScene;
-		
-		public double[] LocalValues;
-		public string[] LocalStrings;
-		
-		private int MySession;
-		
+	public partial class Expression {
 		/// <summary>
 		/// Type "A" selects the numeric branch, any other type the text branch. A true result means
 		/// the symbol was resolved; "&lt;NAT&gt;" marks a text that is not applicable. AAddress is

@@ -28,7 +28,7 @@ namespace WELDEREN
 		/// </summary>
 		public void ShutDown()
 		{
-		    RESIVM_CloseAll();
+		    WELMELIO_CloseAll();
 		    if (MyODBC != null) {
 		        MyODBC.SQLClose();
 		        MyODBC = null;

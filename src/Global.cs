@@ -543,5 +543,32 @@ namespace WELDEREN
 		public string ActualConfigFile;
         private int fsindex;
 
+		public Global()
+		{
+			itsLINUX = Environment.OSVersion.Platform == PlatformID.Unix || Environment.OSVersion.Platform == PlatformID.MacOSX;
+			STDPATH = AppDomain.CurrentDomain.BaseDirectory;
+			if (!STDPATH.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString())) STDPATH += System.IO.Path.DirectorySeparatorChar;
+			fs = new FileScanner[MAX_FS];
+			Consts = new ConstStruct[MAX_CONSTS];
+			ExprMut = new System.Threading.Mutex();
+			MyDEFs = new List<DEFEntry>();
+			names = new string[5000];
+			for (int i = 0; i < names.Length; i++) names[i] = i.ToString("D4");
+			MAX_GLOBALS = 1000;
+			GlobalValues = new double[MAX_GLOBALS];
+			GlobalTmpValues = new double[MAX_GLOBALS];
+			GlobalStrings = new string[MAX_GLOBALS];
+			GlobalTmpStrings = new string[MAX_GLOBALS];
+			for (int i = 0; i < MAX_GLOBALS; i++) GlobalStrings[i] = GlobalTmpStrings[i] = "";
+			SessionVars = new double[MAX_SESSIONS, 100];
+			SessionTexts = new string[MAX_SESSIONS, 100];
+			for (int i = 0; i < MAX_SESSIONS; i++) for (int j = 0; j < 100; j++) SessionTexts[i, j] = "";
+			MAX_FLANKEN = 100;
+			RiseBuffer = new double[MAX_FLANKEN];
+			FallBuffer = new double[MAX_FLANKEN];
+			BothBuffer = new double[MAX_FLANKEN];
+			ChangeBuffer = new double[MAX_FLANKEN];
+			MyUDPPort = -1;
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using OpenNETCF.IO.Serial;
 using System;
 using System.Threading;
 using System.Text;
@@ -20,6 +21,17 @@ namespace WELDEREN
 		public string OrigLine;
 				
 	}
+
+    public enum KNX_DataType
+    {
+        KNX_BIT, KNX_CHAR, KNX_UBYTE, KNX_PERCENT, KNX_ANGLE, KNX_BYTE, KNX_UWORD, KNX_WORD,
+        KNX_VALUE, KNX_TIME, KNX_DATE, KNX_UDWORD, KNX_DWORD, KNX_FLOAT, KNX_STRING, KNX_GENERIC
+    }
+
+    public enum KNX_AccessType
+    {
+        KNX_READ = 0, KNX_WRITE = 1, KNX_READWRITE = 2
+    }
 
     public class KNXMaster
     {
@@ -79,8 +91,8 @@ namespace WELDEREN
 
             }
             MyPortSettings.BasicSettings.ByteSize       = 8;
-            MyPortSettings.BasicSettings.Parity         = Parity.none;
-            MyPortSettings.BasicSettings.StopBits       = StopBits.one;
+            MyPortSettings.BasicSettings.Parity         = (OpenNETCF.IO.Serial.Parity)Parity.none;
+            MyPortSettings.BasicSettings.StopBits       = (OpenNETCF.IO.Serial.StopBits)StopBits.one;
 
             MyPort = new ALMERIAPort(MyGlobal,APort, MyPortSettings);
             if (!MyPort.IsOpen)

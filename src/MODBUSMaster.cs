@@ -1,3 +1,4 @@
+using OpenNETCF.IO.Serial;
 using System;
 using System.Collections;
 using System.Threading;
@@ -169,8 +170,8 @@ namespace WELDEREN
 
             MyPortParams = "8,N,1";
             MyPortSettings.BasicSettings.ByteSize = 8;
-            MyPortSettings.BasicSettings.Parity = Parity.none;
-            MyPortSettings.BasicSettings.StopBits = StopBits.one;
+            MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.none;
+            MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.one;
 
             MyPortName = APort;
 
@@ -259,44 +260,44 @@ namespace WELDEREN
             if (MyPortParams == "8,N,1")
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.none;
-                MyPortSettings.BasicSettings.StopBits = StopBits.one;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.none;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.one;
             }
             else if (MyPortParams == "8,E,1")
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.even;
-                MyPortSettings.BasicSettings.StopBits = StopBits.one;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.even;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.one;
             }
             else if (MyPortParams == "8,O,1")
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.odd;
-                MyPortSettings.BasicSettings.StopBits = StopBits.one;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.odd;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.one;
             }
             else if (MyPortParams == "8,N,2")
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.none;
-                MyPortSettings.BasicSettings.StopBits = StopBits.two;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.none;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.two;
             }
             else if (MyPortParams == "8,E,2")
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.even;
-                MyPortSettings.BasicSettings.StopBits = StopBits.two;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.even;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.two;
             }
             else if (MyPortParams == "8,O,2")
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.odd;
-                MyPortSettings.BasicSettings.StopBits = StopBits.two;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.odd;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.two;
             }
             else
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.none;
-                MyPortSettings.BasicSettings.StopBits = StopBits.one;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.none;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.one;
             }
             // The port name is built as "COM" plus the number.
             MyPortName = "COM" + APort.ToString();
@@ -360,44 +361,44 @@ namespace WELDEREN
             if (MyPortParams == "8,N,1")
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.none;
-                MyPortSettings.BasicSettings.StopBits = StopBits.one;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.none;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.one;
             }
             else if (MyPortParams == "8,E,1")
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.even;
-                MyPortSettings.BasicSettings.StopBits = StopBits.one;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.even;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.one;
             }
             else if (MyPortParams == "8,O,1")
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.odd;
-                MyPortSettings.BasicSettings.StopBits = StopBits.one;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.odd;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.one;
             }
             else if (MyPortParams == "8,N,2")
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.none;
-                MyPortSettings.BasicSettings.StopBits = StopBits.two;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.none;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.two;
             }
             else if (MyPortParams == "8,E,2")
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.even;
-                MyPortSettings.BasicSettings.StopBits = StopBits.two;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.even;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.two;
             }
             else if (MyPortParams == "8,O,2")
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.odd;
-                MyPortSettings.BasicSettings.StopBits = StopBits.two;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.odd;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.two;
             }
             else
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.none;
-                MyPortSettings.BasicSettings.StopBits = StopBits.one;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.none;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.one;
             }
             MyPort = new ALMERIAPort(MyGlobal, MyPortName, MyPortSettings);
             if (!MyPort.IsOpen)
@@ -459,44 +460,44 @@ namespace WELDEREN
             if (MyPortParams == "8,N,1")
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.none;
-                MyPortSettings.BasicSettings.StopBits = StopBits.one;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.none;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.one;
             }
             else if (MyPortParams == "8,E,1")
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.even;
-                MyPortSettings.BasicSettings.StopBits = StopBits.one;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.even;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.one;
             }
             else if (MyPortParams == "8,O,1")
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.odd;
-                MyPortSettings.BasicSettings.StopBits = StopBits.one;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.odd;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.one;
             }
             else if (MyPortParams == "8,N,2")
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.none;
-                MyPortSettings.BasicSettings.StopBits = StopBits.two;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.none;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.two;
             }
             else if (MyPortParams == "8,E,2")
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.even;
-                MyPortSettings.BasicSettings.StopBits = StopBits.two;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.even;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.two;
             }
             else if (MyPortParams == "8,O,2")
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.odd;
-                MyPortSettings.BasicSettings.StopBits = StopBits.two;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.odd;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.two;
             }
             else
             {
                 MyPortSettings.BasicSettings.ByteSize = 8;
-                MyPortSettings.BasicSettings.Parity = Parity.none;
-                MyPortSettings.BasicSettings.StopBits = StopBits.one;
+                MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.none;
+                MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.one;
             }
             MyPort = new ALMERIAPort(MyGlobal, MyPortName, MyPortSettings);
             if (!MyPort.IsOpen)

@@ -154,6 +154,7 @@ namespace WELDEREN
                 if (Program.MyArgs[i].ToUpper().StartsWith("TEXT1:")) NewText1 = Program.MyArgs[i].Substring(6, Program.MyArgs[i].Length-6);
                 if (Program.MyArgs[i].ToUpper().StartsWith("TEXT2:")) NewText2 = Program.MyArgs[i].Substring(6, Program.MyArgs[i].Length-6);
                 }
+            if (NewPath != "") MyGlobal.STDPATH = NewPath.EndsWith(Path.DirectorySeparatorChar.ToString()) ? NewPath : NewPath + Path.DirectorySeparatorChar;
 
 
             MyGlobal.Cfg.ScreenX = Screen.PrimaryScreen.WorkingArea.Width;
@@ -261,6 +262,7 @@ namespace WELDEREN
                 {
                 SetStatus("Loading global memory...");
                 MyGlobal.LoadGlobals();
+                MyGlobal.LoadAllDefinitions();
                 }
 
             SetStatus("Scanning scene file...");

@@ -1,3 +1,4 @@
+using OpenNETCF.IO.Serial;
 using System;
 using System.Threading;
 
@@ -61,8 +62,8 @@ namespace WELDEREN
             MyPortSettings.BasicSettings.BaudRate = BaudRates.CBR_38400;
             MyPort = new ALMERIAPort(null, MyCom, MyPortSettings);
             MyPort.Settings.ByteSize = 8;
-            MyPort.Settings.StopBits = StopBits.one;
-            MyPort.Settings.Parity = Parity.none;
+            MyPort.Settings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.one;
+            MyPort.Settings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.none;
             MyPort.DetailedSettings.OutCTS = false;
             MyPort.DetailedSettings.OutDSR = false;
             MyPort.DetailedSettings.OutX = false;

@@ -1,3 +1,4 @@
+using OpenNETCF.IO.Serial;
 namespace WELDEREN
 {
     using System;
@@ -222,8 +223,8 @@ namespace WELDEREN
                     break;
             }
             this.MyPortSettings.BasicSettings.ByteSize = 8;
-            this.MyPortSettings.BasicSettings.Parity = Parity.none;
-            this.MyPortSettings.BasicSettings.StopBits = StopBits.one;
+            this.MyPortSettings.BasicSettings.Parity = (OpenNETCF.IO.Serial.Parity)Parity.none;
+            this.MyPortSettings.BasicSettings.StopBits = (OpenNETCF.IO.Serial.StopBits)StopBits.one;
             this.MyPort = new ALMERIAPort(this.MyGlobal, ACOMPort, this.MyPortSettings);
             if (!this.MyPort.IsOpen)
             {
