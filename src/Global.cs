@@ -552,8 +552,9 @@ namespace WELDEREN
 			Consts = new ConstStruct[MAX_CONSTS];
 			ExprMut = new System.Threading.Mutex();
 			MyDEFs = new List<DEFEntry>();
-			names = new string[5000];
-			for (int i = 0; i < names.Length; i++) names[i] = i.ToString("D4");
+			// slot names AA..ZZ (keys 1-5 pick AA..AE), then ZZ+AA..ZZ+ZZ and so on: sorted and unique
+			names = new string[6 * 676];
+			for (int i = 0; i < names.Length; i++) names[i] = new string('Z', 2 * (i / 676)) + (char)('A' + i % 676 / 26) + (char)('A' + i % 26);
 			MAX_GLOBALS = 1000;
 			GlobalValues = new double[MAX_GLOBALS];
 			GlobalTmpValues = new double[MAX_GLOBALS];
