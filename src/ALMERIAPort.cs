@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using System.Threading;
 using OpenNETCF.IO.Serial;
 
 namespace WELDEREN
@@ -105,25 +104,36 @@ namespace WELDEREN
         }
 
         /// <summary>
-        /// Waits up to ATimeout ms for bytes and puts those that came into ABuffer; returns their
-        /// count, 0 for none. A device that hung up is closed, to be opened again on the next use.
+        /// Puts the bytes that wait, and those that follow them within ATimeout ms of each other,
+        /// into ABuffer and returns their count; with none waiting it returns 0 at once, as the
+        /// callers count their waits in loop passes of their own sleep. A device that hung up is
+        /// closed, to be opened again on the next use.
         /// </summary>
         public int Receive(int ATimeout, ref byte[] ABuffer)
         {
+            byte[] b = new byte[ABuffer.Length];
+            int n = 0;
             Open();
-            if (!IsOpen)
+            while (IsOpen && n < ABuffer.Length && Ready(n == 0 ? 0 : ATimeout))
             {
-                Thread.Sleep(ATimeout);
-                return 0;
+                int r = (int)read(fd, b, (IntPtr)(ABuffer.Length - n));
+                if (r <= 0)
+                {
+                    Close();
+                    break;
+                }
+                Array.Copy(b, 0, ABuffer, n, r);
+                n += r;
             }
+            return n;
+        }
+
+        private bool Ready(int ATimeout)
+        {
             PollFd p = new PollFd();
             p.fd = fd;
             p.events = 1;   // POLLIN
-            if (poll(ref p, 1, ATimeout) <= 0) return 0;
-            int n = (int)read(fd, ABuffer, (IntPtr)ABuffer.Length);
-            if (n > 0) return n;
-            Close();
-            return 0;
+            return poll(ref p, 1, ATimeout) > 0;
         }
 
         public override string ToString()

@@ -357,6 +357,7 @@ namespace WELDEREN
                     for (j = 0; j < s2.Length; j++) c[h++] = s2[j];
 
                 }
+                else sc.NextChar();     // a character no token starts with is skipped
 
             }
 
