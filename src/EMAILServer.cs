@@ -10,5 +10,6 @@ namespace WELDEREN
         public void SetIP(string AIP, int APort) { throw new NotImplementedException(); }
         public void Start() { throw new NotImplementedException(); }
         public void Stop() { throw new NotImplementedException(); }
+        public bool FindToken(string AToken, ref double AValue, ref string AText) { throw new NotImplementedException(); }
     }
 }

@@ -448,7 +448,17 @@ namespace WELDEREN
 			Item.OrigLine = ALine;
 			lock(wrmut){
 				MyList.Add(Item);
+				if (AType == (int)KNX_DataType.KNX_BIT) BitGroups.Add(new int[] { AGroupStart, AGroupEnde });
 			}
+		}
+
+		// The BIT ranges of the KNX_GROUP lines, so that a write to one sends a bit.
+		private ArrayList BitGroups = new ArrayList();
+
+		public bool IsBitGroup(int AGroupAdr)
+		{
+			foreach (int[] r in BitGroups) if (AGroupAdr >= r[0] && AGroupAdr <= r[1]) return true;
+			return false;
 		}
 	    public void SetSpeed(Int32 ASpeed)
         {
