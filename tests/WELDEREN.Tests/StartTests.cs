@@ -10,9 +10,9 @@ namespace WELDEREN.Tests
     {
         const string Scenes =
             "INCLUDE(\"PARTS.VIS\")\n" +
-            "TEMPLATE_START(\"LOOK\")\n    CAPTION(C!A!HELLO)\nTEMPLATE_END\n" +
-            "SCENE_START(\"MAIN\")\n    TEMPLATE(\"BLANK.SCREEN\")\n    USE_TEMPLATE(\"LOOK\")\n    LINKBACK(\"RESIEXITAPP\")\n" +
-            "    ENTRY_START(\"+\")\n        TYP(TEXT)\n        POS(10,60,200,40)\n        CAPTION(C!A!HELLO+\"!\")\n    ENTRY_END\n" +
+            "TEMPLATE_START(\"LOOK\")\n    CAPTION(C!T!HELLO)\nTEMPLATE_END\n" +
+            "SCENE_START(\"MAIN\")\n    TEMPLATE(\"NONE\")\n    USE_TEMPLATE(\"LOOK\")\n    LINKBACK(\"RESIEXITAPP\")\n" +
+            "    ENTRY_START(\"+\")\n        TYP(TEXT)\n        POS(10,60,200,40)\n        CAPTION(C!T!HELLO+\"!\")\n    ENTRY_END\n" +
             "SCENE_END\n";
 
         [Fact]
@@ -81,7 +81,7 @@ namespace WELDEREN.Tests
             AppRun r = AppRun.Start(new[] { "CMD:CONSTS", "PATH:" + AppRun.Example });
             Assert.True(r.Ended);
             Assert.Contains("ALMERIA_SCENES.VIS(", r.Output);
-            Assert.Contains("C!A!TITLE", r.Output);
+            Assert.Contains("C!T!TITLE", r.Output);
         }
 
         [Fact]
