@@ -29,7 +29,7 @@ namespace WELDEREN.Tests
 
         static string Text(int y, string caption)
         {
-            return "    ENTRY_START(\"+\")\n        TYP(TEXT)\n        POS(10," + y + ",600,40)\n        CAPTION(" + caption + ")\n    ENTRY_END\n";
+            return "    ENTRY_START(\"+\")\n        TYP(TEXT)\n        POS(10," + y + ",600,40)\n        DIGITFORMAT(\"0\")\n        CAPTION(" + caption + ")\n    ENTRY_END\n";
         }
 
         static void Run(string cmd)
@@ -132,7 +132,7 @@ namespace WELDEREN.Tests
             {
                 string dir = AppRun.Dir(
                     "ALMERIA_SCENES.VIS", Scene("EMAIL_SERVER(127.0.0.1," + imap.Port + ",1)\nEMAIL_SERVER(127.0.0.1," + imap.Port + ",1)\n",
-                        Text(60, "EMAIL(0;\"SUBJECT1\")") + Text(120, "\"Mails: \"+EMAIL(0;\"COUNT\")")),
+                        Text(60, "EMAIL(0;\"SUBJECT1\")") + Text(120, "EMAIL(0;\"COUNT\")")),
                     "ALMERIA_DEFS.CFG", "EMAIL0_USER=\"test\"\nEMAIL0_PASSWORD=\"secret\"\nEMAIL1_USER=\"test\"\nEMAIL1_PASSWORD=\"wrong\"\n");
                 string subject = null, count = null;
                 bool badFound = true;
@@ -145,7 +145,7 @@ namespace WELDEREN.Tests
                     if (subject == null)
                     {
                         subject = texts.FirstOrDefault(t => t == "Pumpe 2 gestört");
-                        count = texts.FirstOrDefault(t => t.StartsWith("Mails: 3"));
+                        count = texts.FirstOrDefault(t => t == "3");
                         if (subject != null && count != null) seen = step; else subject = null;
                     }
                     else if (step > seen + 10)
