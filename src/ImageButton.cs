@@ -509,8 +509,8 @@ namespace WELDEREN
 		//Dispose
 		protected override void Dispose( bool disposing )
 		{
-			//Media
-			if(imagealign=="MEDIA") MCIStop();
+			//Media (no winmm outside Windows: closing the scene goes on)
+			if(imagealign=="MEDIA") try { MCIStop(); } catch {}
 
 			if (MyBrowser!=null)
 			{
@@ -887,6 +887,231 @@ namespace WELDEREN
 		protected override void OnPaintBackground(PaintEventArgs e)
 		{
 			 // Do nothing so we don't flicker, do all painting in OnPaint
+		}
+
+		//OnPaint
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			// INVISIBLE draws nothing. MEDIA and WEB hand the window to the video or the browser;
+			// where those Windows parts fail (no winmm, no browser engine) the element is drawn
+			// like a text field instead, so the scene goes on.
+			if((gxOff==null)||(imagealign=="INVISIBLE")) return;
+			if(imagealign=="MEDIA")
+			{
+				try
+				{
+					if(LastVideoFile!=Text) MCIPlay(Text, Handle, Width, Height, true);
+					LastVideoFile=Text;
+					return;
+				}
+				catch {}
+			}
+			if(imagealign=="WEB")
+			{
+				try
+				{
+					if(MyBrowser==null)
+					{
+						MyBrowser=new System.Windows.Forms.WebBrowser();
+						MyBrowser.Dock=DockStyle.Fill;
+						Controls.Add(MyBrowser);
+					}
+					if(MyOldUrl!=Text) MyBrowser.Navigate(Text);
+					MyOldUrl=Text;
+					return;
+				}
+				catch {}
+			}
+
+			Graphics gx=gxOff;
+			int w=ClientSize.Width, h=ClientSize.Height, x, y;
+			Rectangle inner=new Rectangle(BorderX, BorderY, w-2*BorderX, h-2*BorderY);
+			// Pressed or on: the on colours; a selected element is drawn inverted in SelectedColor.
+			bool on=bPushed||OnOffValue;
+			Color fore=on?OnForeColor:OffForeColor;
+			Color back=on?OnBackColor:OffBackColor;
+			if(IsSelected) { fore=OffBackColor; back=SelectedColor; }
+
+			gx.Clear(back);
+			if(ButtonImage!=null) DrawImageKeyed(ButtonImage, new Rectangle(0, 0, w, h));
+
+			Image img=image;
+			if((onimage!=null)&&on) img=onimage;
+			if((offimage!=null)&&!on) img=offimage;
+			Image st=(ThreeStateValue==0)?s0image:(ThreeStateValue==1)?s1image:(ThreeStateValue==2)?s2image:null;
+			if((st!=null)&&(imagealign!="UPDOWNBUTTON")) img=st;
+
+			using(Font f=new Font(FontName, FontSize, FontSt))
+			using(Font hf=(HeaderFontName==null)?new Font(FontName, FontSize, FontSt):new Font(HeaderFontName, HeaderFontSize, HeaderFontSt))
+			using(SolidBrush fb=new SolidBrush(fore))
+			using(SolidBrush bb=new SolidBrush(back))
+			using(StringFormat sf=new StringFormat(StringFormatFlags.NoWrap))
+			{
+				sf.Alignment=StringAlignment.Center;
+				sf.LineAlignment=StringAlignment.Center;
+				Rectangle tr=inner;				// Textbereich
+				Rectangle bar=Rectangle.Empty;	// Wertebalken
+				double v=Math.Max(0, Math.Min(100, DblValue));
+				int iw=(img==null)?0:img.Width, ih=(img==null)?0:img.Height;
+				bool text=true;
+
+				switch(imagealign)
+				{
+					case "LEFT":
+					case "LEFTCENTER":
+					case "LEFTRIGHT":
+						// Image on the left, text beside it: left, centred or right.
+						if(img!=null) DrawImageKeyed(img, new Rectangle(BorderX, (h-ih)/2, iw, ih));
+						if(img!=null) tr=new Rectangle(2*BorderX+iw, BorderY, w-3*BorderX-iw, h-2*BorderY);
+						sf.Alignment=(imagealign=="LEFT")?StringAlignment.Near:(imagealign=="LEFTRIGHT")?StringAlignment.Far:StringAlignment.Center;
+						break;
+					case "RIGHT":
+					case "RIGHTCENTER":
+						if(img!=null) DrawImageKeyed(img, new Rectangle(w-BorderX-iw, (h-ih)/2, iw, ih));
+						if(img!=null) tr=new Rectangle(BorderX, BorderY, w-3*BorderX-iw, h-2*BorderY);
+						sf.Alignment=(imagealign=="RIGHT")?StringAlignment.Far:StringAlignment.Center;
+						break;
+					case "SCALE":
+						if(img!=null) DrawImageKeyed(img, new Rectangle(0, 0, w, h));
+						break;
+					case "PICTURE":
+					case "ICONBUTTON":
+						// The image as large as the inner area allows, keeping its proportions;
+						// the icon button puts its text below.
+						if(img!=null)
+						{
+							float z=Math.Min((float)inner.Width/iw, (float)inner.Height/ih);
+							DrawImageKeyed(img, new Rectangle((int)(w-iw*z)/2, (imagealign=="ICONBUTTON")?BorderY:(int)(h-ih*z)/2, (int)(iw*z), (int)(ih*z)));
+						}
+						if(imagealign=="ICONBUTTON") sf.LineAlignment=StringAlignment.Far;
+						break;
+					case "CENTER3":
+						// Image at the top, text at the bottom.
+						if(img!=null) DrawImageKeyed(img, new Rectangle((w-iw)/2, BorderY, iw, ih));
+						sf.LineAlignment=StringAlignment.Far;
+						break;
+					case "NOTE":
+					case "NOTETOP":
+						// Wrapped text from the left, in the middle or from the top.
+						if(img!=null) DrawImageKeyed(img, new Rectangle((w-iw)/2, (h-ih)/2, iw, ih));
+						sf.FormatFlags=0;
+						sf.Alignment=StringAlignment.Near;
+						if(imagealign=="NOTETOP") sf.LineAlignment=StringAlignment.Near;
+						break;
+					case "FRAME":
+						// A frame with its text in the upper left corner.
+						sf.Alignment=StringAlignment.Near;
+						sf.LineAlignment=StringAlignment.Near;
+						break;
+					case "EMPTY":
+						text=false;
+						break;
+					case "RADIOBUTTON":
+					case "SLIDERBUTTON":
+						// Horizontal bar for the value 0..100 between the borders (the ends are the
+						// down and up areas of OnMouseDown).
+						bar=new Rectangle(BorderX, BorderY, (int)(inner.Width*v/100), inner.Height);
+						break;
+					case "SLIDER1BUTTON":
+					case "UPDOWNBUTTON":
+						// Vertical bar from the bottom; the up/down button shows its up image at the
+						// top and its down image at the bottom.
+						bar=new Rectangle(BorderX, h-BorderY-(int)(inner.Height*v/100), inner.Width, (int)(inner.Height*v/100));
+						break;
+					case "LIST":
+						// Rows of the text, one per line, ListHeigth high between the up and down
+						// areas; StartList keeps the selected row DblValue in sight.
+						String[] rows=Text.Replace("\r", "").Split('\n');
+						ListMax=MaxList=(Text=="")?0:rows.Length;
+						ListHeigth=gx.MeasureString("WWGWWg", f).Height;
+						ListZeilen=Math.Max(1, (int)((h-2*BorderY)/ListHeigth));
+						if(DblValue>ListMax-1) DblValue=ListMax-1;
+						if(DblValue<0) DblValue=0;
+						if(DblValue<StartList) StartList=(int)DblValue;
+						if(DblValue>=StartList+ListZeilen) StartList=(int)DblValue-ListZeilen+1;
+						sf.Alignment=StringAlignment.Near;
+						for(int i=0; (i<ListZeilen)&&(StartList+i<ListMax); i++)
+						{
+							RectangleF rr=new RectangleF(BorderX, BorderY+i*ListHeigth, w-2*BorderX, ListHeigth);
+							bool sel=(StartList+i==(int)DblValue);
+							if(sel) using(SolidBrush sb=new SolidBrush(SelectedColor)) gx.FillRectangle(sb, rr);
+							gx.DrawString(rows[StartList+i], f, sel?bb:fb, rr, sf);
+						}
+						text=false;
+						break;
+					case "GRAPH":
+						// A dial: the GRAPH expression, evaluated at each repaint (the scene repaints
+						// graphs every cycle), gives the value, else DblValue. GraphScaleX turns a
+						// value of GraphXMin..GraphXMax into the angle: from GraphXNull over
+						// GraphXLength degrees, 0 pointing down. Ticks and labels every tenth,
+						// GraphRange* as coloured bands, the text below the centre.
+						double gv=DblValue;
+						if(MyGlobal.IsNotEmpty(entry.Graph))
+						{
+							double d=0; String s="";
+							Expression ex=new Expression(MyGlobal, null);
+							ex.SetValue(DblValue, Text);
+							if(ex.EvalExpression(0, entry.Graph, ref d, ref s)&&(s=="<NAT>")) gv=d;
+						}
+						GraphXNull=45;
+						GraphXLength=270;
+						int r=Math.Min(inner.Width, inner.Height)/2, cx=w/2, cy=h/2;
+						for(int i=0; i<10; i++)
+							for(float a=GraphScaleX(GraphRangeStart[i]); (GraphRangeEnd[i]>GraphRangeStart[i])&&(a<=GraphScaleX(GraphRangeEnd[i])); a++)
+								DrawCircleLine(ref gx, r*3/4, r, a, GraphRangeColor[i], cx, cy);
+						for(int i=0; i<=10; i++)
+						{
+							x=0; y=0;
+							DrawCircleLine(ref gx, r*7/8, r, GraphXNull+i*GraphXLength/10, fore, cx, cy);
+							CalcCirclePoint(r*5/8, GraphXNull+i*GraphXLength/10, cx, cy, ref x, ref y);
+							gx.DrawString((GraphXMin+i*(GraphXMax-GraphXMin)/10).ToString(), hf, fb, x, y, sf);
+						}
+						DrawCircleLine(ref gx, 0, r*7/8, GraphScaleX((float)gv), ForeColor, cx, cy);
+						tr=new Rectangle(BorderX, cy, inner.Width, inner.Bottom-cy);
+						break;
+					default:	// CENTER, CENTER1 (text at the top), CENTER2 (text at the bottom)
+						if(img!=null) DrawImageKeyed(img, new Rectangle((w-iw)/2, (h-ih)/2, iw, ih));
+						if(imagealign=="CENTER1") sf.LineAlignment=StringAlignment.Near;
+						if(imagealign=="CENTER2") sf.LineAlignment=StringAlignment.Far;
+						break;
+				}
+
+				if(imagealign=="UPDOWNBUTTON")
+				{
+					if(s0image!=null) DrawImageKeyed(s0image, new Rectangle((w-s0image.Width)/2, BorderY, s0image.Width, s0image.Height));
+					if(s1image!=null) DrawImageKeyed(s1image, new Rectangle((w-s1image.Width)/2, h-BorderY-s1image.Height, s1image.Width, s1image.Height));
+				}
+				if(!bar.IsEmpty) using(SolidBrush sb=new SolidBrush(ForeColor)) gx.FillRectangle(sb, bar);
+				if(text)
+				{
+					gx.DrawString(Text, f, fb, tr, sf);
+					// The text over the bar in the back colour, so it stays readable.
+					if(!bar.IsEmpty)
+					{
+						gx.SetClip(bar);
+						gx.DrawString(Text, f, bb, tr, sf);
+						gx.ResetClip();
+					}
+					sf.LineAlignment=StringAlignment.Near;
+					if(TextTop!="") { sf.Alignment=StringAlignment.Center; gx.DrawString(TextTop, f, fb, inner, sf); }
+					if(Header!="") using(SolidBrush hb=new SolidBrush(HeaderColor)) { sf.Alignment=StringAlignment.Near; gx.DrawString(Header, hf, hb, inner, sf); }
+				}
+				if(border) using(Pen p=new Pen(fore)) gx.DrawRectangle(p, 0, 0, w-1, h-1);
+			}
+
+			e.Graphics.DrawImage(m_bmpOffscreen, 0, 0);
+			base.OnPaint(e);
+		}
+
+		private void DrawImageKeyed(Image AImage, Rectangle ARect)
+		{
+			// The colour of the image's top-left pixel is drawn transparent.
+			using(System.Drawing.Imaging.ImageAttributes ia=new System.Drawing.Imaging.ImageAttributes())
+			{
+				Color c=BackgroundImageColor(AImage);
+				ia.SetColorKey(c, c);
+				gxOff.DrawImage(AImage, ARect, 0, 0, AImage.Width, AImage.Height, GraphicsUnit.Pixel, ia);
+			}
 		}
 
 		private Color BackgroundImageColor(Image image)
