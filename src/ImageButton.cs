@@ -924,7 +924,7 @@ namespace WELDEREN
 			}
 
 			Graphics gx=gxOff;
-			int w=ClientSize.Width, h=ClientSize.Height, x, y;
+			int w=ClientSize.Width, h=ClientSize.Height;
 			Rectangle inner=new Rectangle(BorderX, BorderY, w-2*BorderX, h-2*BorderY);
 			// Pressed or on: the on colours; a selected element is drawn inverted in SelectedColor.
 			bool on=bPushed||OnOffValue;
@@ -1055,13 +1055,12 @@ namespace WELDEREN
 						}
 						GraphXNull=45;
 						GraphXLength=270;
-						int r=Math.Min(inner.Width, inner.Height)/2, cx=w/2, cy=h/2;
+						int r=Math.Min(inner.Width, inner.Height)/2, cx=w/2, cy=h/2, x=0, y=0;
 						for(int i=0; i<10; i++)
 							for(float a=GraphScaleX(GraphRangeStart[i]); (GraphRangeEnd[i]>GraphRangeStart[i])&&(a<=GraphScaleX(GraphRangeEnd[i])); a++)
 								DrawCircleLine(ref gx, r*3/4, r, a, GraphRangeColor[i], cx, cy);
 						for(int i=0; i<=10; i++)
 						{
-							x=0; y=0;
 							DrawCircleLine(ref gx, r*7/8, r, GraphXNull+i*GraphXLength/10, fore, cx, cy);
 							CalcCirclePoint(r*5/8, GraphXNull+i*GraphXLength/10, cx, cy, ref x, ref y);
 							gx.DrawString((GraphXMin+i*(GraphXMax-GraphXMin)/10).ToString(), hf, fb, x, y, sf);
@@ -1106,11 +1105,10 @@ namespace WELDEREN
 		private void DrawImageKeyed(Image AImage, Rectangle ARect)
 		{
 			// The colour of the image's top-left pixel is drawn transparent.
-			using(System.Drawing.Imaging.ImageAttributes ia=new System.Drawing.Imaging.ImageAttributes())
+			using(Bitmap bit=new Bitmap(AImage))
 			{
-				Color c=BackgroundImageColor(AImage);
-				ia.SetColorKey(c, c);
-				gxOff.DrawImage(AImage, ARect, 0, 0, AImage.Width, AImage.Height, GraphicsUnit.Pixel, ia);
+				bit.MakeTransparent(BackgroundImageColor(AImage));
+				gxOff.DrawImage(bit, ARect);
 			}
 		}
 
