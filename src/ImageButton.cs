@@ -1019,9 +1019,10 @@ namespace WELDEREN
 						bar=new Rectangle(BorderX, h-BorderY-(int)(inner.Height*v/100), inner.Width, (int)(inner.Height*v/100));
 						break;
 					case "LIST":
-						// Rows of the text, one per line, ListHeigth high between the up and down
-						// areas; StartList keeps the selected row DblValue in sight.
-						String[] rows=Text.Replace("\r", "").Split('\n');
+						// Rows of the text, separated by ';' or newline as in EditMenu, ListHeigth
+						// high between the up and down areas; StartList keeps the selected row
+						// DblValue in sight.
+						String[] rows=Text.Replace("\r", "").Split(new char[] { ';', '\n' });
 						ListMax=MaxList=(Text=="")?0:rows.Length;
 						ListHeigth=gx.MeasureString("WWGWWg", f).Height;
 						ListZeilen=Math.Max(1, (int)((h-2*BorderY)/ListHeigth));
