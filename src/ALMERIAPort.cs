@@ -25,18 +25,18 @@ namespace WELDEREN
         const uint CMSPAR = 0x40000000, CRTSCTS = 0x80000000, IXON = 0x400, IXOFF = 0x1000;
 
         [StructLayout(LayoutKind.Sequential)]
-        internal struct PollFd { public int fd; public short events; public short revents; }
+        private struct PollFd { public int fd; public short events; public short revents; }
 
-        [DllImport("libc")] internal static extern int open(string path, int flags);
-        [DllImport("libc")] internal static extern int close(int fd);
-        [DllImport("libc")] internal static extern int fcntl(int fd, int cmd, int arg);
-        [DllImport("libc")] internal static extern IntPtr read(int fd, byte[] buf, IntPtr count);
-        [DllImport("libc")] internal static extern IntPtr write(int fd, byte[] buf, IntPtr count);
-        [DllImport("libc")] internal static extern int poll(ref PollFd fds, uint nfds, int timeout);
-        [DllImport("libc")] internal static extern int tcgetattr(int fd, byte[] termios);
-        [DllImport("libc")] internal static extern int tcsetattr(int fd, int when, byte[] termios);
-        [DllImport("libc")] internal static extern void cfmakeraw(byte[] termios);
-        [DllImport("libc")] internal static extern int cfsetspeed(byte[] termios, uint speed);
+        [DllImport("libc")] private static extern int open(string path, int flags);
+        [DllImport("libc")] private static extern int close(int fd);
+        [DllImport("libc")] private static extern int fcntl(int fd, int cmd, int arg);
+        [DllImport("libc")] private static extern IntPtr read(int fd, byte[] buf, IntPtr count);
+        [DllImport("libc")] private static extern IntPtr write(int fd, byte[] buf, IntPtr count);
+        [DllImport("libc")] private static extern int poll(ref PollFd fds, uint nfds, int timeout);
+        [DllImport("libc")] private static extern int tcgetattr(int fd, byte[] termios);
+        [DllImport("libc")] private static extern int tcsetattr(int fd, int when, byte[] termios);
+        [DllImport("libc")] private static extern void cfmakeraw(byte[] termios);
+        [DllImport("libc")] private static extern int cfsetspeed(byte[] termios, uint speed);
 
         public ALMERIAPort(Global AGlobal, string APortName, DetailedPortSettings ASettings)
         {

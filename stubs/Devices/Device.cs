@@ -1,6 +1,7 @@
 // Base of the serial device stand-ins: the line a device sits on, a pseudo-terminal pair whose slave
 // end (PortName) the program opens as its serial port, or a TCP listener on loopback (TcpPort) for
-// a device behind a serial-to-TCP gateway. A thread hands every byte that comes to Take.
+// a device behind a serial-to-TCP gateway. A thread hands every byte that comes to Take. Built into
+// the tests, not into the program.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -28,6 +29,17 @@ namespace WELDEREN.Stubs
         [DllImport("libc")] static extern int grantpt(int fd);
         [DllImport("libc")] static extern int unlockpt(int fd);
         [DllImport("libc")] static extern int ptsname_r(int fd, StringBuilder buf, IntPtr len);
+        [DllImport("libc")] static extern int open(string path, int flags);
+        [DllImport("libc")] static extern int close(int fd);
+        [DllImport("libc")] static extern IntPtr read(int fd, byte[] buf, IntPtr count);
+        [DllImport("libc")] static extern IntPtr write(int fd, byte[] buf, IntPtr count);
+        [DllImport("libc")] static extern int poll(ref PollFd fds, uint nfds, int timeout);
+        [DllImport("libc")] static extern int tcgetattr(int fd, byte[] termios);
+        [DllImport("libc")] static extern int tcsetattr(int fd, int when, byte[] termios);
+        [DllImport("libc")] static extern void cfmakeraw(byte[] termios);
+
+        [StructLayout(LayoutKind.Sequential)]
+        struct PollFd { public int fd; public short events; public short revents; }
 
         protected Device(bool ATcp)
         {
@@ -45,11 +57,11 @@ namespace WELDEREN.Stubs
                     throw new InvalidOperationException("no pseudo-terminal");
                 PortName = n.ToString();
                 // held open so that the line stays up while the program closes and opens its end
-                Slave = ALMERIAPort.open(PortName, 2 | 0x100);
+                Slave = open(PortName, 2 | 0x100);
                 byte[] t = new byte[64];
-                ALMERIAPort.tcgetattr(Slave, t);
-                ALMERIAPort.cfmakeraw(t);
-                ALMERIAPort.tcsetattr(Slave, 0, t);
+                tcgetattr(Slave, t);
+                cfmakeraw(t);
+                tcsetattr(Slave, 0, t);
             }
             T = new Thread(Run);
             T.IsBackground = true;
@@ -66,7 +78,7 @@ namespace WELDEREN.Stubs
 
         protected void Answer(byte[] b)
         {
-            if (Master >= 0) ALMERIAPort.write(Master, b, (IntPtr)b.Length);
+            if (Master >= 0) write(Master, b, (IntPtr)b.Length);
             else if (Sock != null) Sock.Send(b);
         }
 
@@ -90,10 +102,10 @@ namespace WELDEREN.Stubs
                 {
                     if (Master >= 0)
                     {
-                        ALMERIAPort.PollFd p = new ALMERIAPort.PollFd();
+                        PollFd p = new PollFd();
                         p.fd = Master;
                         p.events = 1;
-                        if (ALMERIAPort.poll(ref p, 1, 100) > 0) n = (int)ALMERIAPort.read(Master, buf, (IntPtr)buf.Length);
+                        if (poll(ref p, 1, 100) > 0) n = (int)read(Master, buf, (IntPtr)buf.Length);
                     }
                     else
                     {
@@ -113,7 +125,7 @@ namespace WELDEREN.Stubs
         {
             Done = true;
             T.Join();
-            if (Master >= 0) { ALMERIAPort.close(Master); ALMERIAPort.close(Slave); }
+            if (Master >= 0) { close(Master); close(Slave); }
             if (Listener != null) Listener.Stop();
             if (Sock != null) Sock.Close();
         }
