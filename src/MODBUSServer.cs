@@ -400,7 +400,7 @@ namespace WELDEREN
                         }
 
                         T[4] = Rx[4];
-                        T[5] = Rx[5];
+                        T[5] = 6;
                         T[6] = (byte)Id;
                         T[7] = 16;
                         T[8] = Rx[8];

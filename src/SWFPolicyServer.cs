@@ -163,7 +163,7 @@ namespace WELDEREN
                                             {
                                             Request[i] = Request[i] + System.Text.Encoding.Unicode.GetString(Bytes, 0, Read); // append when needed...
 
-                                            if (Bytes[Bytes.Length-2] == 0 && Bytes[Bytes.Length-1] == 0)
+                                            if (Read > 1 && Bytes[Read-2] == 0 && Bytes[Read-1] == 0)
                                                 {
                                                 Response = HandleRequest(Request[i]); // handle request, and determine response				
                                                 Request[i] ="";
@@ -186,7 +186,7 @@ namespace WELDEREN
                                             {
                                             Request[i] = Request[i] + System.Text.Encoding.ASCII.GetString(Bytes, 0, Read); // append when needed...
 
-                                            if (Bytes[Bytes.Length-1] == 0)
+                                            if (Bytes[Read-1] == 0)
                                                 {
                                                 Response = HandleRequest(Request[i]); // handle request, and determine response				
                                                 Request[i] ="";

@@ -264,16 +264,16 @@ namespace WELDEREN
 			// System Commands :
 			if(MyGlobal.IsNotEmpty(MyGlobal.Cfg.SystemCommand))
 			{
-				if(MyGlobal.Cfg.SystemCommand=="RESI:BRINGTOFRONT")
+				if(MyGlobal.Cfg.SystemCommand=="ALMERIA:BRINGTOFRONT")
 				{
 					NextLink=MyScene.Name;
 					this.Activate();
 				}
 				else
-				if(MyGlobal.Cfg.SystemCommand.StartsWith("RESI:GOTOPAGE:"))
+				if(MyGlobal.Cfg.SystemCommand.StartsWith("ALMERIA:GOTOPAGE:"))
 				{
-					// 14 is the length of "RESI:GOTOPAGE:"; the remainder is the target page name.
-					string ps=MyGlobal.Cfg.SystemCommand.Substring(14, MyGlobal.Cfg.SystemCommand.Length-14);
+					// 17 is the length of "ALMERIA:GOTOPAGE:"; the remainder is the target page name.
+					string ps=MyGlobal.Cfg.SystemCommand.Substring(17, MyGlobal.Cfg.SystemCommand.Length-17);
 					// Page change sound:
 					if(MyGlobal.Cfg.DoClick) MyGlobal.WAVPlay(MyGlobal.Cfg.ClickSound);
 					foreach (NewSceneStruct n in MyGlobal.MyScenes)
@@ -282,16 +282,16 @@ namespace WELDEREN
 					}
 				}
 				else
-				if(MyGlobal.Cfg.SystemCommand.StartsWith("RESI:PLAY:"))
+				if(MyGlobal.Cfg.SystemCommand.StartsWith("ALMERIA:PLAY:"))
 				{
-					// 10 is the length of "RESI:PLAY:", and also of "RESI:CALC:".
-					string pf=MyGlobal.Cfg.SystemCommand.Substring(10, MyGlobal.Cfg.SystemCommand.Length-10);
+					// 13 is the length of "ALMERIA:PLAY:", and also of "ALMERIA:CALC:".
+					string pf=MyGlobal.Cfg.SystemCommand.Substring(13, MyGlobal.Cfg.SystemCommand.Length-13);
 					MyGlobal.WAVPlay(pf);
 				}
 				else
-				if(MyGlobal.Cfg.SystemCommand.StartsWith("RESI:CALC:"))
+				if(MyGlobal.Cfg.SystemCommand.StartsWith("ALMERIA:CALC:"))
 				{
-					string pe=MyGlobal.Cfg.SystemCommand.Substring(10, MyGlobal.Cfg.SystemCommand.Length-10);
+					string pe=MyGlobal.Cfg.SystemCommand.Substring(13, MyGlobal.Cfg.SystemCommand.Length-13);
 					ex.EvalExpression(0, pe, ref v, ref s);
 				}
 				MyGlobal.Cfg.SystemCommand="";

@@ -184,7 +184,7 @@ namespace WELDEREN
                                                 break;
                                             case 2:
                                                 line[n] = line[n] + Encoding.UTF8.GetString(bytes, 0, k);
-                                                if (bytes[bytes.Length - 2] == 0 && bytes[bytes.Length - 1] == 0)
+                                                if (k > 1 && bytes[k - 2] == 0 && bytes[k - 1] == 0)
                                                 {
                                                     answer = HandleRequest(n, line[n]);
                                                     line[n] = "";
@@ -208,7 +208,7 @@ namespace WELDEREN
                                                 break;
                                             case 1:
                                                 line[n] = line[n] + Encoding.Unicode.GetString(bytes, 0, k);
-                                                if (bytes[bytes.Length - 2] == 0 && bytes[bytes.Length - 1] == 0)
+                                                if (k > 1 && bytes[k - 2] == 0 && bytes[k - 1] == 0)
                                                 {
                                                     answer = HandleRequest(n, line[n]);
                                                     line[n] = "";
@@ -232,7 +232,7 @@ namespace WELDEREN
                                                 break;
                                             case 0:
                                                 line[n] = line[n] + Encoding.ASCII.GetString(bytes, 0, k);
-                                                if (bytes[bytes.Length - 1] == 0)
+                                                if (bytes[k - 1] == 0)
                                                 {
                                                     answer = HandleRequest(n, line[n]);
                                                     line[n] = "";
@@ -315,7 +315,7 @@ namespace WELDEREN
             if (ARequest.StartsWith("ALMERIA:DO:"))
             {
                 Expression ex = new Expression(MyGlobal, null); 
-                String line = ARequest.Substring(8, ARequest.Length - 8);
+                String line = ARequest.Substring(11, ARequest.Length - 11);
                 String[] lines = line.Split('|');
                 double numval = 0;
                 string strval = "";
@@ -341,7 +341,7 @@ namespace WELDEREN
                 string Key = "";
                 string Value = "";
                 Scanner scan = new Scanner();
-                Line = ARequest.Substring(15, ARequest.Length - 15);
+                Line = ARequest.Substring(18, ARequest.Length - 18);
                 scan.Load(Line);
                 scan.ScanName(ref Key);
                 scan.ScanToken(":");
@@ -357,7 +357,7 @@ namespace WELDEREN
                 string Key = "";
                 double Value = 0;
                 Scanner scan = new Scanner();
-                Line = ARequest.Substring(14, ARequest.Length - 14);
+                Line = ARequest.Substring(17, ARequest.Length - 17);
                 scan.Load(Line);
                 scan.ScanName(ref Key);
                 scan.ScanToken(":");
@@ -373,7 +373,7 @@ namespace WELDEREN
                 string Key = "";
                 string Value = "";
                 Scanner scan = new Scanner();
-                Line = ARequest.Substring(15, ARequest.Length - 15);
+                Line = ARequest.Substring(18, ARequest.Length - 18);
                 scan.Load(Line);
                 scan.ScanName(ref Key);
                 scan.ScanToken(":");
@@ -389,7 +389,7 @@ namespace WELDEREN
                 string Key = "";
                 double Value = 0;
                 Scanner scan = new Scanner();
-                Line = ARequest.Substring(14, ARequest.Length - 14);
+                Line = ARequest.Substring(17, ARequest.Length - 17);
                 scan.Load(Line);
                 scan.ScanName(ref Key);
                 scan.ScanToken(":");
@@ -506,7 +506,7 @@ namespace WELDEREN
             else
             {
                 Cmd = Line1.Substring(0, n1);
-                Line2 = Line1.Substring(n1 + 1, Line1.Length - n1 - 2);
+                Line2 = Line1.Substring(n1 + 1, Line1.Length - n1 - 1);
             }
 
             string Header = "#" + Source + ",";
