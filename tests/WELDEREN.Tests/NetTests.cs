@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -67,6 +69,28 @@ namespace WELDEREN.Tests
             byte[] b = new byte[4096];
             while (!a.EndsWith(end)) { int n = c.Receive(b); if (n == 0) break; a += Encoding.ASCII.GetString(b, 0, n); }
             return a;
+        }
+
+        /// <summary>A stand-in of stubs/ run with python3: Port is the port it prints first, Log what it
+        /// prints after.</summary>
+        sealed class Peer : IDisposable
+        {
+            readonly Process p;
+            readonly StringBuilder log = new StringBuilder();
+            public int Port;
+
+            public Peer(string script, string args = "")
+            {
+                string d = AppRun.Example + "..";
+                p = Process.Start(new ProcessStartInfo("python3", "-u " + Path.Combine(d, "stubs", script) + " " + args) { UseShellExecute = false, RedirectStandardOutput = true });
+                p.OutputDataReceived += (s, e) => { lock (log) { if (Port == 0) int.TryParse(e.Data, out Port); else log.AppendLine(e.Data); } };
+                p.BeginOutputReadLine();
+                for (int i = 0; i < 100 && Port == 0; i++) Thread.Sleep(50);
+            }
+
+            public string Log { get { lock (log) return log.ToString(); } }
+
+            public void Dispose() { p.Kill(); p.WaitForExit(); }
         }
 
         [Fact]
@@ -158,6 +182,104 @@ namespace WELDEREN.Tests
             Run("TEXTTCP(" + port + ",10)", "", s => !t.IsAlive);
             Assert.Null(err);
             Assert.Equal(new[] { "#255,OK\r", "#255,BOXNAME:ABC\r" }, a);
+        }
+    
+        [Fact]
+        public void ModbusClient_ReadsAndWritesTheProgramsOwnSlave()
+        {
+            int port = FreePort();
+            bool seen = false;
+            Run("MODBUSTCP(" + port + ")\nMODBUSTCP_SERVER(127.0.0.1," + port + ",1,100,10)",
+                " ONENTER(MBSERVER(0;\"u16\";4;1234),MODBUS(0;\"f32\";10;1.5))\n" + Entry("MODBUS(0;\"u16\";5)") + Entry("MBSERVER(0;\"f32\";9)"),
+                s => seen = Shows(s, "1234.00") && Shows(s, "1.50"));
+            Assert.True(seen);
+        }
+
+        [Fact]
+        public void TextClient_ShowsThePeersValue_AfterTextCmdSetIt()
+        {
+            using (Peer peer = new Peer("textpeer.py"))
+            {
+                bool seen = false;
+                Run("TEXTTCP_SERVER(127.0.0.1;" + peer.Port + ";1;1;ASCII)", " ONENTER(TEXTCMD(0;\"TEMP=21.5\"))\n" + Entry("TEXT(0;\"TEMP\")"),
+                    s => seen = Shows(s, "21.50"));
+                Assert.True(seen);
+                Assert.Contains("TEMP=21.5\n", peer.Log);
+            }
+        }
+
+        [Fact]
+        public void WinAMP_PlayReachesThePlayer_TitleAndStateShow()
+        {
+            using (Peer peer = new Peer("winamp.py", "\"Song A=185\" \"Song B\""))
+            {
+                bool title = false, playing = false;
+                Run("WINAMP_SERVER(127.0.0.1;" + peer.Port + ";1;0)", " ONENTER(WINAMP(0;\"PLAY\"),WINAMP(0;\"ISPLAYING\"))\n" + Entry("WINAMP(0;\"TITLE\")") + Entry("WINAMP(0;\"PLAYING\")"),
+                    s => (title |= Shows(s, "Song A")) & (playing |= Shows(s, "1.00")));
+                Assert.True(title && playing);
+                Assert.Contains("/play?p=almeria\n", peer.Log);
+            }
+        }
+
+        [Fact]
+        public void Http_CommandReachesTheWebServer()
+        {
+            using (Peer peer = new Peer("webserver.py", Path.GetTempPath()))
+            {
+                Run("HTTP_SERVER(127.0.0.1;" + peer.Port + ")", " ONENTER(HTTP(0;\"/x\"))\n", s => peer.Log.Contains("GET /x HTTP/1.1"));
+                Assert.Contains("\"GET /x HTTP/1.1\"", peer.Log);
+            }
+        }
+
+        [Fact]
+        public void FileServer_ShowsValuesOfTheZamgAndKapschCsvFiles()
+        {
+            string d = AppRun.Dir("zamg.csv", "DD.MM.YYYY;HH;TIMESTAMP;T[C];SCHWANKUNG[+/-C]\n" + DateTime.Now.ToString("dd.MM.yyyy") + ";10;1000;12,5;1,5\n",
+                "pva.csv", "W-1;3;Huber;Fahrer;HU;1;LKW;a;b;c;2;d;8-17;h@x;g@x;0664;0676;0;0;7;#\n");
+            bool seen = false;
+            Run("FILE_SERVER(\"ZAMG\";\"" + d + "zamg.csv\";1)\nFILE_SERVER(\"KAPSCH.PVA\";\"" + d + "pva.csv\";1)",
+                Entry("FILE(0;\"ZAMG_0_10_TEMP\")") + Entry("FILE(1;\"PERSON7\")"), s => seen = Shows(s, "12.50") && Shows(s, "Fahrer Huber"));
+            Assert.True(seen);
+        }
+
+        [Fact]
+        public void FileServer_ReadsTheWeatherPage()
+        {
+            string d = AppRun.Dir("heute.html", "<html>\n<div class=\"box vorm\">\n<div class=\"title\">Vormittag</div>\n<div class=\"a\"><img alt=\"sonnig\"/></div>\n" +
+                "<div class=\"b\">17</div>\n<div class=\"c\">9</div>\n<div class=\"d\"></div>\n<div class=\"e\">12 km/h <strong>NW</strong></div>\n" +
+                "<div class=\"f\"></div>\n<div class=\"g\">Niederschlag: 0,5</div>\n<div class=\"h\">Bew&ouml;lkung: 40</div>\n</html>\n");
+            using (Peer peer = new Peer("webserver.py", d))
+            {
+                bool seen = false;
+                Run("FILE_SERVER(\"WWW.WETTER.AT/HEUTE\";\"http://127.0.0.1:" + peer.Port + "/heute.html\";60)",
+                    Entry("FILE(0;\"HEUTE.VORMITTAG.MAXTEMP\")"), s => seen = Shows(s, "17.00"));
+                Assert.True(seen);
+                Assert.Contains("\"POST /heute.html HTTP/1.1\" 200", peer.Log);
+            }
+        }
+
+        [DllImport("libc", SetLastError = true)]
+        static extern int unshare(int flags);
+
+        /// <summary>UDPSEND sends to the broadcast address: the program runs on a thread of a network
+        /// namespace of its own (only lo, with a default route), so nothing leaves this machine.</summary>
+        [Fact]
+        public void Udp_SentBroadcastIsReceived_InsideANetworkNamespace()
+        {
+            bool seen = false;
+            string err = null;
+            Thread ns = new Thread(() =>
+            {
+                if (unshare(0x40000000) != 0) { err = "unshare(CLONE_NEWNET) failed: run as root"; return; }
+                Process ip = Process.Start(new ProcessStartInfo("sh", "-c \"ip link set lo up && ip route add default dev lo\"") { UseShellExecute = false });
+                ip.WaitForExit();
+                if (ip.ExitCode != 0) { err = "ip failed"; return; }
+                Run("UDP_SOCKET(" + FreePort() + ")", " ONENTER(UDPSEND(\"hi\"),S(G!T!V1)=UDPRECEIVE())\n" + Entry("G!T!V1"), s => seen = Shows(s, "hi\0"));
+            });
+            ns.Start();
+            ns.Join();
+            Assert.Null(err);
+            Assert.True(seen);
         }
     }
 }
