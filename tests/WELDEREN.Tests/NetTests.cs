@@ -224,7 +224,7 @@ namespace WELDEREN.Tests
         [Fact]
         public void Http_CommandReachesTheWebServer()
         {
-            using (Peer peer = new Peer("webserver.py", Path.GetTempPath()))
+            using (Peer peer = new Peer("webserver.py", AppRun.Dir()))
             {
                 Run("HTTP_SERVER(127.0.0.1;" + peer.Port + ")", " ONENTER(HTTP(0;\"/x\"))\n", s => peer.Log.Contains("GET /x HTTP/1.1"));
                 Assert.Contains("\"GET /x HTTP/1.1\"", peer.Log);
