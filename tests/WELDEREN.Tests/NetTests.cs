@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Net;
 using System.Net.Sockets;
@@ -24,19 +23,20 @@ namespace WELDEREN.Tests
             return p;
         }
 
-        /// <summary>Runs a scene file with the given link lines and MAIN's entries, plus a scene TWO,
-        /// until done(scene) holds (or 20 s), then quits.</summary>
-        static AppRun Run(string links, string entries, Func<Scene, bool> done, params string[] files)
+        /// <summary>Runs a scene file of the given link lines, scene MAIN (with the given lines) and scene
+        /// TWO until done(shown scene) holds, at most 20 s, then quits. Null when done held without error.</summary>
+        static string Run(string links, string main, Func<Scene, bool> done)
         {
-            string vis = links + "\nSCENE_START(\"MAIN\")\n TEMPLATE(\"BLANK.SCREEN\")\n CAPTION(\"S\")\n" + entries +
+            string vis = links + "\nSCENE_START(\"MAIN\")\n TEMPLATE(\"BLANK.SCREEN\")\n CAPTION(\"S\")\n" + main +
                 "SCENE_END\nSCENE_START(\"TWO\")\n TEMPLATE(\"BLANK.SCREEN\")\n CAPTION(\"S\")\nSCENE_END\n";
-            string dir = AppRun.Dir(new[] { "ALMERIA_SCENES.VIS", vis }.Concat(files).ToArray());
             DateTime end = DateTime.Now.AddSeconds(20);
-            return AppRun.Start(new[] { "PATH:" + dir }, (r, step) =>
+            bool held = false;
+            AppRun r = AppRun.Start(new[] { "PATH:" + AppRun.Dir("ALMERIA_SCENES.VIS", vis) }, (a, step) =>
             {
                 Scene s = MainFrm.ActualScene;
-                if (s != null && (done(s) || DateTime.Now > end)) { s.NextLink = "RESIEXITAPP"; s.Close(); }
+                if (s != null && (held || (held = done(s)) || DateTime.Now > end)) { s.NextLink = "RESIEXITAPP"; s.Close(); }
             }, 40000);
+            return r.Error != null ? r.Error.ToString() : held ? null : "not reached:\n" + r.Output;
         }
 
         static string Entry(string caption)
@@ -69,6 +69,22 @@ namespace WELDEREN.Tests
             byte[] b = new byte[4096];
             while (!a.EndsWith(end)) { int n = c.Receive(b); if (n == 0) break; a += Encoding.ASCII.GetString(b, 0, n); }
             return a;
+        }
+
+        /// <summary>Runs a client on a thread of its own; its exception becomes its result.</summary>
+        static Thread Client(int port, Action<Socket> talk, Action<string> fail)
+        {
+            Thread t = new Thread(() => { try { using (Socket c = Connect(port)) talk(c); } catch (Exception e) { fail(e.Message); } });
+            t.Start();
+            return t;
+        }
+
+        static byte[] Modbus(Socket c, params int[] pdu)
+        {
+            byte[] q = new byte[] { 0, 7, 0, 0, 0, (byte)(pdu.Length + 1), 1 }.Concat(pdu.Select(x => (byte)x)).ToArray();
+            c.Send(q);
+            byte[] b = new byte[260];
+            return b.Take(c.Receive(b)).ToArray();
         }
 
         /// <summary>A stand-in of stubs/ run with python3: Port is the port it prints first, Log what it
@@ -105,27 +121,10 @@ namespace WELDEREN.Tests
                 byte[] b = new byte[4096];
                 if (c.Available > 0) got += Encoding.ASCII.GetString(b, 0, c.Receive(b));
             }, e => got = e);
-            AppRun r = Run("SWFPOLICY(" + port + ")", "", s => !t.IsAlive);
-            Assert.Null(r.Error);
+            Assert.Null(Run("SWFPOLICY(" + port + ")", "", s => !t.IsAlive));
             Assert.StartsWith("<?xml", got);
             Assert.EndsWith("</cross-domain-policy>\r\0", got);
             Assert.Equal(got.Length - 1, got.IndexOf('\0'));
-        }
-    
-        /// <summary>Runs a client on a thread of its own; its exception becomes its result.</summary>
-        static Thread Client(int port, Action<Socket> talk, Action<string> fail)
-        {
-            Thread t = new Thread(() => { try { using (Socket c = Connect(port)) talk(c); } catch (Exception e) { fail(e.Message); } });
-            t.Start();
-            return t;
-        }
-
-        static byte[] Modbus(Socket c, params int[] pdu)
-        {
-            byte[] q = new byte[] { 0, 7, 0, 0, 0, (byte)(pdu.Length + 1), 1 }.Concat(pdu.Select(x => (byte)x)).ToArray();
-            c.Send(q);
-            byte[] b = new byte[260];
-            return b.Take(c.Receive(b)).ToArray();
         }
 
         [Fact]
@@ -140,7 +139,7 @@ namespace WELDEREN.Tests
                 a[1] = Modbus(c, 6, 0, 5, 0x03, 0x09);
                 a[2] = Modbus(c, 3, 0, 5, 0, 7);
             }, e => err = e);
-            AppRun r = Run("MODBUSTCP(" + port + ")", "", s => !t.IsAlive);
+            Assert.Null(Run("MODBUSTCP(" + port + ")", "", s => !t.IsAlive));
             Assert.Null(err);
             Assert.Equal(new byte[] { 0, 7, 0, 0, 0, 6, 1, 16, 0, 10, 0, 2 }, a[0]);
             Assert.Equal(new byte[] { 0, 7, 0, 0, 0, 6, 1, 6, 0, 5, 0x03, 0x09 }, a[1]);
@@ -162,10 +161,9 @@ namespace WELDEREN.Tests
                 a[4] = Ask(c, "ALMERIA:GOTOPAGE:TWO\0", "\0");
             }, e => err = e);
             bool two = false;
-            Run("TEXTTCP(" + port + ",0)", "", s => (two |= s.MySceneName == "TWO") && !t.IsAlive);
+            Assert.Null(Run("TEXTTCP(" + port + ",0)", "", s => (two |= s.MySceneName == "TWO") && !t.IsAlive));
             Assert.Null(err);
             Assert.Equal(new[] { "3\0", "ALMERIA:SETTEXTDEFNETVAL:\"hello\"\0", "ALMERIA:GETTEXTDEFNETVAL:\"hello\"\0", "ERR\0", "OK\0" }, a);
-            Assert.True(two);
         }
 
         [Fact]
@@ -179,20 +177,18 @@ namespace WELDEREN.Tests
                 a[0] = Ask(c, "#255,SETBOXNAME:ABC\r", "\r");
                 a[1] = Ask(c, "#255,BOXNAME\r", "\r");
             }, e => err = e);
-            Run("TEXTTCP(" + port + ",10)", "", s => !t.IsAlive);
+            Assert.Null(Run("TEXTTCP(" + port + ",10)", "", s => !t.IsAlive));
             Assert.Null(err);
             Assert.Equal(new[] { "#255,OK\r", "#255,BOXNAME:ABC\r" }, a);
         }
-    
+
         [Fact]
         public void ModbusClient_ReadsAndWritesTheProgramsOwnSlave()
         {
             int port = FreePort();
-            bool seen = false;
-            Run("MODBUSTCP(" + port + ")\nMODBUSTCP_SERVER(127.0.0.1," + port + ",1,100,10)",
+            Assert.Null(Run("MODBUSTCP(" + port + ")\nMODBUSTCP_SERVER(127.0.0.1," + port + ",1,100,10)",
                 " ONENTER(MBSERVER(0;\"u16\";4;1234),MODBUS(0;\"f32\";10;1.5))\n" + Entry("MODBUS(0;\"u16\";5)") + Entry("MBSERVER(0;\"f32\";9)"),
-                s => seen = Shows(s, "1234.00") && Shows(s, "1.50"));
-            Assert.True(seen);
+                s => Shows(s, "1234.00") && Shows(s, "1.50")));
         }
 
         [Fact]
@@ -200,10 +196,8 @@ namespace WELDEREN.Tests
         {
             using (Peer peer = new Peer("textpeer.py"))
             {
-                bool seen = false;
-                Run("TEXTTCP_SERVER(127.0.0.1;" + peer.Port + ";1;1;ASCII)", " ONENTER(TEXTCMD(0;\"TEMP=21.5\"))\n" + Entry("TEXT(0;\"TEMP\")"),
-                    s => seen = Shows(s, "21.50"));
-                Assert.True(seen);
+                Assert.Null(Run("TEXTTCP_SERVER(127.0.0.1;" + peer.Port + ";1;1;ASCII)", " ONENTER(TEXTCMD(0;\"TEMP=21.5\"))\n" + Entry("TEXT(0;\"TEMP\")"),
+                    s => Shows(s, "21.50")));
                 Assert.Contains("TEMP=21.5\n", peer.Log);
             }
         }
@@ -214,9 +208,8 @@ namespace WELDEREN.Tests
             using (Peer peer = new Peer("winamp.py", "\"Song A=185\" \"Song B\""))
             {
                 bool title = false, playing = false;
-                Run("WINAMP_SERVER(127.0.0.1;" + peer.Port + ";1;0)", " ONENTER(WINAMP(0;\"PLAY\"),WINAMP(0;\"ISPLAYING\"))\n" + Entry("WINAMP(0;\"TITLE\")") + Entry("WINAMP(0;\"PLAYING\")"),
-                    s => (title |= Shows(s, "Song A")) & (playing |= Shows(s, "1.00")));
-                Assert.True(title && playing);
+                Assert.Null(Run("WINAMP_SERVER(127.0.0.1;" + peer.Port + ";1;0)", " ONENTER(WINAMP(0;\"PLAY\"),WINAMP(0;\"ISPLAYING\"))\n" + Entry("WINAMP(0;\"TITLE\")") + Entry("WINAMP(0;\"PLAYING\")"),
+                    s => (title |= Shows(s, "Song A")) & (playing |= Shows(s, "1.00"))));
                 Assert.Contains("/play?p=almeria\n", peer.Log);
             }
         }
@@ -226,7 +219,7 @@ namespace WELDEREN.Tests
         {
             using (Peer peer = new Peer("webserver.py", AppRun.Dir()))
             {
-                Run("HTTP_SERVER(127.0.0.1;" + peer.Port + ")", " ONENTER(HTTP(0;\"/x\"))\n", s => peer.Log.Contains("GET /x HTTP/1.1"));
+                Assert.Null(Run("HTTP_SERVER(127.0.0.1;" + peer.Port + ")", " ONENTER(HTTP(0;\"/x\"))\n", s => peer.Log.Contains("GET /x HTTP/1.1")));
                 Assert.Contains("\"GET /x HTTP/1.1\"", peer.Log);
             }
         }
@@ -236,10 +229,8 @@ namespace WELDEREN.Tests
         {
             string d = AppRun.Dir("zamg.csv", "DD.MM.YYYY;HH;TIMESTAMP;T[C];SCHWANKUNG[+/-C]\n" + DateTime.Now.ToString("dd.MM.yyyy") + ";10;1000;12,5;1,5\n",
                 "pva.csv", "W-1;3;Huber;Fahrer;HU;1;LKW;a;b;c;2;d;8-17;h@x;g@x;0664;0676;0;0;7;#\n");
-            bool seen = false;
-            Run("FILE_SERVER(\"ZAMG\";\"" + d + "zamg.csv\";1)\nFILE_SERVER(\"KAPSCH.PVA\";\"" + d + "pva.csv\";1)",
-                Entry("FILE(0;\"ZAMG_0_10_TEMP\")") + Entry("FILE(1;\"PERSON7\")"), s => seen = Shows(s, "12.50") && Shows(s, "Fahrer Huber"));
-            Assert.True(seen);
+            Assert.Null(Run("FILE_SERVER(\"ZAMG\";\"" + d + "zamg.csv\";1)\nFILE_SERVER(\"KAPSCH.PVA\";\"" + d + "pva.csv\";1)",
+                Entry("FILE(0;\"ZAMG_0_10_TEMP\")") + Entry("FILE(1;\"PERSON7\")"), s => Shows(s, "12.50") && Shows(s, "Fahrer Huber")));
         }
 
         [Fact]
@@ -250,10 +241,8 @@ namespace WELDEREN.Tests
                 "<div class=\"f\"></div>\n<div class=\"g\">Niederschlag: 0,5</div>\n<div class=\"h\">Bew&ouml;lkung: 40</div>\n</html>\n");
             using (Peer peer = new Peer("webserver.py", d))
             {
-                bool seen = false;
-                Run("FILE_SERVER(\"WWW.WETTER.AT/HEUTE\";\"http://127.0.0.1:" + peer.Port + "/heute.html\";60)",
-                    Entry("FILE(0;\"HEUTE.VORMITTAG.MAXTEMP\")"), s => seen = Shows(s, "17.00"));
-                Assert.True(seen);
+                Assert.Null(Run("FILE_SERVER(\"WWW.WETTER.AT/HEUTE\";\"http://127.0.0.1:" + peer.Port + "/heute.html\";60)",
+                    Entry("FILE(0;\"HEUTE.VORMITTAG.MAXTEMP\")"), s => Shows(s, "17.00")));
                 Assert.Contains("\"POST /heute.html HTTP/1.1\" 200", peer.Log);
             }
         }
@@ -266,7 +255,6 @@ namespace WELDEREN.Tests
         [Fact]
         public void Udp_SentBroadcastIsReceived_InsideANetworkNamespace()
         {
-            bool seen = false;
             string err = null;
             Thread ns = new Thread(() =>
             {
@@ -274,12 +262,11 @@ namespace WELDEREN.Tests
                 Process ip = Process.Start(new ProcessStartInfo("sh", "-c \"ip link set lo up && ip route add default dev lo\"") { UseShellExecute = false });
                 ip.WaitForExit();
                 if (ip.ExitCode != 0) { err = "ip failed"; return; }
-                Run("UDP_SOCKET(" + FreePort() + ")", " ONENTER(UDPSEND(\"hi\"),S(G!T!V1)=UDPRECEIVE())\n" + Entry("G!T!V1"), s => seen = Shows(s, "hi\0"));
+                err = Run("UDP_SOCKET(" + FreePort() + ")", " ONENTER(UDPSEND(\"hi\"),S(G!T!V1)=UDPRECEIVE())\n" + Entry("G!T!V1"), s => Shows(s, "hi\0"));
             });
             ns.Start();
             ns.Join();
             Assert.Null(err);
-            Assert.True(seen);
         }
     }
 }
