@@ -27,8 +27,8 @@ namespace WELDEREN.Tests
         /// TWO until done(shown scene) holds, at most 20 s, then quits. Null when done held without error.</summary>
         static string Run(string links, string main, Func<Scene, bool> done)
         {
-            string vis = links + "\nSCENE_START(\"MAIN\")\n TEMPLATE(\"BLANK.SCREEN\")\n CAPTION(\"S\")\n" + main +
-                "SCENE_END\nSCENE_START(\"TWO\")\n TEMPLATE(\"BLANK.SCREEN\")\n CAPTION(\"S\")\nSCENE_END\n";
+            string vis = links + "\nSCENE_START(\"MAIN\")\n TEMPLATE(\"BLANK.SCREEN\")\n" + main +
+                "SCENE_END\nSCENE_START(\"TWO\")\n TEMPLATE(\"BLANK.SCREEN\")\nSCENE_END\n";
             DateTime end = DateTime.Now.AddSeconds(20);
             bool held = false;
             AppRun r = AppRun.Start(new[] { "PATH:" + AppRun.Dir("ALMERIA_SCENES.VIS", vis) }, (a, step) =>
