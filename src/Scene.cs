@@ -865,9 +865,7 @@ namespace WELDEREN
 							// is visible ? evaluate :
 							if(MyGlobal.IsNotEmpty(MyBtn.entry.Visible)) 
 							{
-								// When Visible is set but the user lacks RightsView, the button is
-								// shown anyway. This differs from the branch below, where
-								// RightsView alone hides the button.
+								// Without RightsView the button is hidden, as in the branch below.
 								bool haright=true;
 								if(MyGlobal.IsNotEmpty(MyBtn.entry.RightsView))
 								{
@@ -885,7 +883,7 @@ namespace WELDEREN
 									}
 								}
 								else
-									MyBtn.Visible = true;
+									MyBtn.Visible = false;
 							}
 
 

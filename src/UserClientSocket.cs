@@ -92,7 +92,9 @@ namespace WELDEREN
 
         public void ThreadProc()
         {
-            DateTime NextGet = DateTime.Now;
+            // The first GET goes out one interval after the start, so that a LOGIN of the INIT
+            // lines is answered first.
+            DateTime NextGet = DateTime.Now.AddMilliseconds(MyInterval);
             string rxmsg = "";
             int i, Pause = 0;
             User_Tx_Commands TxCmd;
