@@ -474,8 +474,8 @@ namespace WELDEREN
             { "BOTH", 2, 2, (x, a) => Edge(x.MyGlobal.BothBuffer, a, 2) },
             { "CHANGE", 2, 2, (x, a) => Edge(x.MyGlobal.ChangeBuffer, a, 3) },
             { "MD5", 1, 1, (x, a) => x.CalculateMD5Hash(a.S(0)) },
-            { "LOGIN", 2, 2, (x, a) => { x.MyGlobal.MyUserClient.AddTxCommand("LOGIN:" + a.S(0) + ":" + x.CalculateMD5Hash(a.S(1))); return 1; } },
-            { "LOGOFF", 0, 0, (x, a) => { x.MyGlobal.MyUserClient.AddTxCommand("LOGOFF"); return 1; } },
+            { "LOGIN", 2, 2, (x, a) => { x.MyGlobal.MyUserClient.AddTxCommand("ALMERIA:USER:LOGIN:" + a.S(0) + ":" + x.CalculateMD5Hash(a.S(1))); return 1; } },
+            { "LOGOFF", 0, 0, (x, a) => { x.MyGlobal.MyUserClient.AddTxCommand("ALMERIA:USER:LOGOFF"); return 1; } },
 
             // lists
             { "LIST", 3, 3, (x, a) => ListFields[a.S(1)](L<List>(x.MyGlobal.MyLISTs, a), a.I(2)) },

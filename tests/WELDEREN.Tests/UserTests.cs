@@ -91,7 +91,7 @@ namespace WELDEREN.Tests
             AppRun r = AppRun.Start(new[] { "PATH:" + dir, "SCENE:TWO", "CLOSEONLOGOFF" }, (a, step) =>
             {
                 Scene sc = MainFrm.ActualScene;
-                if (sc == null || loggedIn || Shown(sc) == 0) return;
+                if (sc == null || loggedIn || sc.MyGlobal.MyUserClient.GetUserName() != "op" || Shown(sc) == 0) return;
                 loggedIn = true;
                 Click(sc, "OFF");
             }, 15000);
