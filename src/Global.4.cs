@@ -663,6 +663,7 @@ namespace WELDEREN
 
 			StreamReader reader = new StreamReader(response.GetResponseStream());
 			string s = reader.ReadToEnd();
+			response.Close();
 			return s;
 		}	
 	}

@@ -61,6 +61,7 @@ namespace WELDEREN
             new StreamReader(response.GetResponseStream());
             StreamReader readStream = new StreamReader(response.GetResponseStream());
             string str = readStream.ReadToEnd();
+            response.Close();
             return (str);
         }
 
@@ -98,6 +99,7 @@ namespace WELDEREN
             new StreamReader(response.GetResponseStream());
             StreamReader readStream = new StreamReader(response.GetResponseStream());
             string str = readStream.ReadToEnd();
+            response.Close();
             return (str);
         }
 
@@ -131,6 +133,7 @@ namespace WELDEREN
             new StreamReader(response.GetResponseStream());
             StreamReader readStream = new StreamReader(response.GetResponseStream());
             string str = readStream.ReadToEnd();
+            response.Close();
             return (str);
         }
 
@@ -167,6 +170,7 @@ namespace WELDEREN
             new StreamReader(response.GetResponseStream());
             StreamReader readStream = new StreamReader(response.GetResponseStream());
             string str = readStream.ReadToEnd();
+            response.Close();
             return (str);
         }
 
@@ -194,6 +198,7 @@ namespace WELDEREN
                 new StreamReader(response.GetResponseStream());
                 StreamReader readStream = new StreamReader(response.GetResponseStream());
                 string str = readStream.ReadToEnd();
+                response.Close();
                 return (str);
             }
             catch
@@ -314,6 +319,7 @@ namespace WELDEREN
             new StreamReader(response.GetResponseStream());
             StreamReader readStream = new StreamReader(response.GetResponseStream());
             string str = readStream.ReadToEnd();
+            response.Close();
             return (str);
         }
 
@@ -352,6 +358,7 @@ namespace WELDEREN
             new StreamReader(response.GetResponseStream());
             StreamReader readStream = new StreamReader(response.GetResponseStream());
             string str = readStream.ReadToEnd();
+            response.Close();
             return (str);
         }
 

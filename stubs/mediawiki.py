@@ -34,6 +34,9 @@ def tag(name, attrs, body=None):
 
 
 class Handler(BaseHTTPRequestHandler):
+    protocol_version = "HTTP/1.1"
+
+
     def session(self):
         for c in self.headers.get_all("Cookie") or []:
             for part in c.split(";"):
@@ -63,10 +66,10 @@ class Handler(BaseHTTPRequestHandler):
                    % (html.escape(name), html.escape(name), render(pages[name])))
 
     def do_POST(self):
-        if not self.path.lower().rstrip("5").endswith("/api.php"):
-            return self.reply(404, "Not found")
         n = int(self.headers.get("Content-Length") or 0)
         q = {k: v[0] for k, v in urllib.parse.parse_qs(self.rfile.read(n).decode("utf-8"), keep_blank_values=True).items()}
+        if not self.path.lower().rstrip("5").endswith("/api.php"):
+            return self.reply(404, "Not found")
         sid, s = self.session()
         action = q.get("action")
         if action == "login":
