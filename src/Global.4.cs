@@ -10,31 +10,18 @@ namespace WELDEREN
 		//-----------------------------------------------------
 		public bool SaveScenes()
 		{
-			// The file name is chosen the same way as in UpdatePositionInFile, so both methods
-			// read and write the same file; change them together.
-			string FileName;
-			if (File.Exists(STDPATH + "ALMERIA_SCENES.VIS")==true) FileName = STDPATH + "ALMERIA_SCENES.VIS";
-			else FileName = STDPATH + "ALMERIA_SCENES.CFG";
-
-			if (MainFrm.NewConfig!="")
-			{
-				// A configured name starting with "." has its first two characters cut off and is
-				// then placed under STDPATH. For example, ".\PLANT.CFG" becomes STDPATH +
-				// "PLANT.CFG". A name without the dot is used exactly as given.
-				if (MainFrm.NewConfig.StartsWith(".")==true) FileName = STDPATH + MainFrm.NewConfig.Substring(2, MainFrm.NewConfig.Length - 2);
-				else FileName = MainFrm.NewConfig;
-			}
+			// The file is the one LoadConfig read, as in UpdatePositionInFile.
+			string FileName = ActualConfigFile;
 			
 			string FileName1, FileName2, FileName3;
 			string NewFile;
 
-			// The .NEW and .SAVn names keep only the bare file name without its folder, so these
-			// files are created in the current working directory, not next to FileName.
-			NewFile =  Path.GetFileNameWithoutExtension(FileName) + ".NEW";
+			// The .NEW and .SAVn files are created next to FileName.
+			NewFile =  Path.ChangeExtension(FileName, ".NEW");
 			
-			FileName1  = Path.GetFileNameWithoutExtension(FileName) + ".SAV1";
-			FileName2  = Path.GetFileNameWithoutExtension(FileName) + ".SAV2";
-			FileName3  = Path.GetFileNameWithoutExtension(FileName) + ".SAV3";
+			FileName1  = Path.ChangeExtension(FileName, ".SAV1");
+			FileName2  = Path.ChangeExtension(FileName, ".SAV2");
+			FileName3  = Path.ChangeExtension(FileName, ".SAV3");
 
 			// The backups rotate from oldest to newest: SAV2 goes to SAV3, SAV1 to SAV2, and the
 			// current file to SAV1. Each step reads a file before the next step replaces it, so
@@ -360,7 +347,7 @@ namespace WELDEREN
 					{
 						str.WriteLine("    HEADERFONT(\"" + newe.HeaderFontName + "\"," + newe.HeaderFontSize.ToString() + "," + newe.HeaderFontStyle.ToString().ToUpper() + ")");
 					}
-					if (newe.HeaderFontColor != ns.HeaderFontColor	) str.WriteLine("    HEADERFONTCOLOR(" + newe.HeaderFontColor.Name.ToUpper() + ")");
+					if (newe.HeaderFontColor != ns.HeaderFontColor	) str.WriteLine("    HEADERCOLOR(" + newe.HeaderFontColor.Name.ToUpper() + ")");
 					if (newe.TextFontName	 != ns.TextFontName	||
 					newe.TextFontSize	 != ns.TextFontSize	||
 					newe.TextFontStyle	 != ns.TextFontStyle) 
@@ -392,8 +379,8 @@ namespace WELDEREN
 					// An INCDEC value of "1" is never written, and neither is a DIGITFORMAT of
 					// "0.00".
 					if (IsNotEmpty(newe.IncDec			)==true && newe.IncDec!="1") str.WriteLine("    INCDEC(" + newe.IncDec + ")");
-					if (IsNotEmpty(newe.ImageUp		)==true) str.WriteLine("    IMAGEUP(" + newe.ImageUp + ")");
-					if (IsNotEmpty(newe.ImageDown		)==true) str.WriteLine("    IMAGEDOWN(" + newe.ImageDown + ")");
+					if (IsNotEmpty(newe.ImageUp		)==true) str.WriteLine("    IMAGEUP(\"" + newe.ImageUp + "\")");
+					if (IsNotEmpty(newe.ImageDown		)==true) str.WriteLine("    IMAGEDOWN(\"" + newe.ImageDown + "\")");
 					if (IsNotEmpty(newe.Selected		)==true) str.WriteLine("    SELECTED(" + newe.Selected + ")");
 
 					if (IsNotEmpty(newe.OnRepaintCaption)==true) str.WriteLine("    ONREPAINTCAPTION(" + newe.OnRepaintCaption + ")");
@@ -406,8 +393,8 @@ namespace WELDEREN
 					if (IsNotEmpty(newe.Visible			)==true) str.WriteLine("    VISIBLE(" + newe.Visible + ")");
 					if (IsNotEmpty(newe.DigitFormat	)==true && newe.DigitFormat!="0.00") str.WriteLine("    DIGITFORMAT(\"" + newe.DigitFormat + "\")");
 					
-					if (IsNotEmpty(newe.RightsView		)==true) str.WriteLine("    RIGHTS_VIEW(" + newe.RightsView + ")");
-					if (IsNotEmpty(newe.RightsClick		)==true) str.WriteLine("    RIGHTS_CLICK(" + newe.RightsClick + ")");
+					if (IsNotEmpty(newe.RightsView		)==true) str.WriteLine("    RIGHTS_VIEW(\"" + newe.RightsView + "\")");
+					if (IsNotEmpty(newe.RightsClick		)==true) str.WriteLine("    RIGHTS_CLICK(\"" + newe.RightsClick + "\")");
 
 					str.WriteLine("  ENTRY_END");
 				}
@@ -459,22 +446,15 @@ namespace WELDEREN
 			int nw = int.Parse(PNewPos[2]);
 			int nh = int.Parse(PNewPos[3]);
 
-			if (File.Exists(STDPATH + "ALMERIA_SCENES.VIS")==true) FileName = STDPATH + "ALMERIA_SCENES.VIS";
-			else FileName = STDPATH + "ALMERIA_SCENES.CFG";
-			
-			if (MainFrm.NewConfig!="")
-			{
-				if (MainFrm.NewConfig.StartsWith(".")==true) FileName = STDPATH + MainFrm.NewConfig.Substring(2, MainFrm.NewConfig.Length - 2);
-				else FileName = MainFrm.NewConfig;
-			}
+			FileName = ActualConfigFile;
 
 			string NewFile, FileName1, FileName2, FileName3;
 
-			NewFile =  Path.GetFileNameWithoutExtension(FileName) + ".NEW";
+			NewFile =  Path.ChangeExtension(FileName, ".NEW");
 			
-			FileName1  = Path.GetFileNameWithoutExtension(FileName) + ".SAV1";
-			FileName2  = Path.GetFileNameWithoutExtension(FileName) + ".SAV2";
-			FileName3  = Path.GetFileNameWithoutExtension(FileName) + ".SAV3";
+			FileName1  = Path.ChangeExtension(FileName, ".SAV1");
+			FileName2  = Path.ChangeExtension(FileName, ".SAV2");
+			FileName3  = Path.ChangeExtension(FileName, ".SAV3");
 
 			// The backups rotate oldest-first, and every copy needs its target deleted beforehand
 			// because File.Copy does not overwrite.

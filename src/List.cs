@@ -220,7 +220,7 @@ namespace WELDEREN
                 ListEntry MyListEntry = (ListEntry)MyGroupList[AIndex];
                 if (MyGlobal.IsNotEmpty(MyListEntry.Command))
                 {
-                    if (MyListEntry.Name.StartsWith("@"))
+                    if (MyListEntry.Command.StartsWith("@"))
                     {
                         string Result = "";
                         double FResult = 0;
@@ -696,12 +696,12 @@ namespace WELDEREN
             // The path is converted only after MyFileName was stored, so the unconverted name is
             // kept for saveToFile().
             AFileName = MyGlobal.LINUXFilePath(AFileName);
+            bool MyAdd = true;
             if ((File.Exists(AFileName)) && (MyScanner.Open(AFileName, AFileName)))
             {
                 while (MyScanner.NextLine())
                 {
                     string MyLine = MyScanner.ReadLine();
-                    bool MyAdd = true;
                     if (MyLine.StartsWith("NAME="))
                     {
                         MyEntry.Name = MyLine.Substring(5, MyLine.Length - 5);
@@ -827,6 +827,7 @@ namespace WELDEREN
                             if (MyAdd)
                                 MyList.Add(MyEntry);
                         }
+                        MyAdd = true;
                     }
                 }
                 // Sorting must happen before generateGroups, because each Index is taken from the

@@ -4256,7 +4256,7 @@ namespace WELDEREN
 			String Text = "";
 			String filename;
 
-			ib = new ImageButton(false, false, MyForm, MyGlobal);
+			ib = new ImageButton(true, false, MyForm, MyGlobal);
 			if ((MyEntry.w != 0) && (MyEntry.h != 0) && (MyEntry.rw == 0) && (MyEntry.rh == 0))
 			{
 				ib.Size = new System.Drawing.Size(MyEntry.w, MyEntry.h);
@@ -5083,7 +5083,6 @@ namespace WELDEREN
 				}
 			}
 
-			ib.MouseClick +=new MouseEventHandler(MyForm.btnPushButton_Click);
 			ib.SetHeaderFont(MyEntry.HeaderFontName, MyEntry.HeaderFontSize, MyEntry.HeaderFontStyle);
 			ib.HeaderColor = MyEntry.HeaderFontColor;
 			if (ex.EvalExpression(0, MyEntry.StaticHeader, ref Dummy, ref Text))

@@ -1,0 +1,270 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace WELDEREN.Tests
+{
+    /// <summary>The scene runtime jobs, each driven through the program as a user meets it.</summary>
+    public class SceneTests
+    {
+        static string Scene(string name, string body, string template = "BLANK.SCREEN")
+        {
+            return "SCENE_START(\"" + name + "\")\nTEMPLATE(\"" + template + "\")\n" + body + "\nSCENE_END\n";
+        }
+
+        /// <summary>Moves a timer field of the program into the past, as if its wait were over.</summary>
+        static void Past(object o, string field)
+        {
+            o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, DateTime.Now.AddSeconds(-1));
+        }
+
+        static string Entry(string typ, string pos, string lines)
+        {
+            return "ENTRY_START(\"+\")\nTYP(" + typ + ")\nPOS(" + pos + ")\n" + lines + "\nENTRY_END\n";
+        }
+
+        static double G(Scene s, string expr)
+        {
+            double v = 0; string t = "";
+            new Expression(s.MyGlobal, null).EvalExpression(0, expr, ref v, ref t);
+            return v;
+        }
+
+        static ImageButton Btn(Scene s, string text)
+        {
+            return s.Controls.OfType<ImageButton>().First(b => b.Text == text);
+        }
+
+        static void Mouse(Control c, string what, int x, int y)
+        {
+            typeof(Control).GetMethod("On" + what, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, what == "MouseDoubleClick" ? 2 : 1, x, y, 0) });
+        }
+
+        /// <summary>A left click as the mouse gives it: down, up, click.</summary>
+        static void Click(Control c, int x = 5, int y = 5)
+        {
+            Mouse(c, "MouseDown", x, y);
+            Mouse(c, "MouseUp", x, y);
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { EventArgs.Empty });
+            Mouse(c, "MouseClick", x, y);
+        }
+
+        [Fact]
+        public void Job5_EmbeddedSceneShowsTitleAndEndsWithIt()
+        {
+            string d = AppRun.Dir("ALMERIA_SCENES.VIS",
+                Scene("MAIN", "CAPTION(\"main\")") + Scene("TWO", "CAPTION(ME!T!TITLE)\nLINKBACK(\"MAIN\")"));
+            string seen = null;
+            AppRun r = AppRun.Start(new[] { "PATH:" + d, "SCENE:TWO", "EXITSCENE", "TITLE:Hello", "NOSTARTSCREEN" }, (a, step) =>
+            {
+                Scene s = MainFrm.ActualScene;
+                if (step < 2 || s == null) return;
+                if (seen == null) seen = s.MySceneName + "/" + s.Text;
+                AppRun.Key(s, Keys.Escape);
+            }, 15000);
+            Assert.Null(r.Error);
+            Assert.Equal("TWO/Hello", seen);
+            Assert.True(r.Ended);
+        }
+
+        [Fact]
+        public void Job8_ClickDragStepAndEscape()
+        {
+            string d = AppRun.Dir("ALMERIA_SCENES.VIS",
+                Scene("MAIN", "LINKBACK(\"TWO\")\n" +
+                    Entry("PUSHBUTTON", "10,60,100,40", "CAPTION(\"push\")\nSETVALUE(S(G!A!V1)=G!A!V1+5)") +
+                    Entry("SLIDERBUTTON", "10,120,200,40", "CAPTION(\"slide\")\nSETVALUE(S(G!A!V2)=ME!A!VALUE)") +
+                    Entry("RADIOBUTTON", "10,180,100,40", "CAPTION(\"step\")\nINCDEC(3)\nEXPRESSION(G!A!V3)\nSETVALUE(S(G!A!V3)=ME!A!VALUE)") +
+                    Entry("INVISIBLE", "10,240,100,40", "CAPTION(\"inv\")\nSETVALUE(S(G!A!V4)=G!A!V4+1)")) +
+                Scene("TWO", "CAPTION(\"two\")"));
+            string log = "";
+            AppRun r = AppRun.Start(new[] { "PATH:" + d }, (a, step) =>
+            {
+                Scene s = MainFrm.ActualScene;
+                if (s == null) return;
+                if (step == 3)
+                {
+                    Click(Btn(s, "push"));
+                    ImageButton sl = Btn(s, "slide");
+                    Mouse(sl, "MouseDown", 100, 20);
+                    Mouse(sl, "MouseMove", 151, 20);
+                    Mouse(sl, "MouseUp", 151, 20);
+                    Click(Btn(s, "step"), 90, 20);
+                    Click(Btn(s, "inv"));
+                    log = G(s, "G!A!V1") + " " + Math.Round(G(s, "G!A!V2")) + " " + G(s, "G!A!V3") + " " + G(s, "G!A!V4");
+                    AppRun.Key(s, Keys.Escape);
+                }
+                if (step > 3 && s.MySceneName == "TWO") { log += " TWO"; s.Close(); }
+            }, 15000);
+            Assert.Null(r.Error);
+            Assert.Equal("5 76 3 1 TWO", log);
+        }
+    
+        [Fact]
+        public void Job9_BackHomeIconsAndPageTimeout()
+        {
+            string d = AppRun.Dir("ALMERIA_SCENES.VIS",
+                Scene("MAIN", "LINKBACK(\"B\")\nLINKHOME(\"H\")", "NONE") + Scene("B", "PAGETIMEOUT(1)\nLINKBACK(\"MAIN\")") + Scene("H", ""));
+            string log = "";
+            Scene last = null;
+            AppRun r = AppRun.Start(new[] { "PATH:" + d }, (a, step) =>
+            {
+                Scene s = MainFrm.ActualScene;
+                if (s == null || s == last) return;
+                last = s;
+                log += s.MySceneName + " ";
+                ImageButton[] icons = s.Controls.OfType<ImageButton>().Where(b => b.Width == 32 && b.Image != null).OrderBy(b => b.Left).ToArray();
+                if (s.MySceneName == "MAIN") Click(log.Length < 6 ? icons[1] : icons[0]);
+                if (s.MySceneName == "H") s.Close();
+            }, 15000);
+            Assert.Null(r.Error);
+            Assert.Equal("MAIN B MAIN H ", log);
+        }
+
+        [Fact]
+        public void Job10_SceneLogicChangesGlobals()
+        {
+            string d = AppRun.Dir("ALMERIA_SCENES.VIS",
+                "INIT_START\nCALC(S(G!A!V1)=7)\nINIT_END\nGENERAL_START\nCALC(S(G!A!V2)=G!A!V2+1)\nCALC(EVERY(2),S(G!A!V3)=G!A!V3+1)\nGENERAL_END\n" +
+                Scene("MAIN", "LINKBACK(\"TWO\")\nONENTER(S(G!A!V4)=G!A!V4+1)\nONWHILE(S(G!A!V5)=G!A!V5+1)\nONEXIT(S(G!A!V6)=10)") + Scene("TWO", ""));
+            double[] g = null;
+            AppRun r = AppRun.Start(new[] { "PATH:" + d }, (a, step) =>
+            {
+                Scene s = MainFrm.ActualScene;
+                if (s == null) return;
+                if (step == 22) { g = Enumerable.Range(1, 6).Select(i => G(s, "G!A!V" + i)).ToArray(); AppRun.Key(s, Keys.Escape); }
+                if (step > 22 && s.MySceneName == "TWO") { g[5] = G(s, "G!A!V6"); s.Close(); }
+            }, 15000);
+            Assert.Null(r.Error);
+            Assert.Equal(7, g[0]);
+            Assert.InRange(g[1], 3, 5);
+            Assert.InRange(g[2], 1, g[1] - 1);
+            Assert.Equal(1, g[3]);
+            Assert.InRange(g[4], 3, 5);
+            Assert.Equal(10, g[5]);
+        }
+
+        [Fact]
+        public void Job12_GlobalsAndDefinitionsKeptForNextStart()
+        {
+            string d = AppRun.Dir("ALMERIA_SCENES.VIS", Scene("MAIN", "ONENTER(S(G!A!V1)=G!A!V1+42,S(DEF!T!MODE)=\"auto\")"));
+            string seen = "";
+            for (int run = 0; run < 2; run++)
+            {
+                AppRun r = AppRun.Start(new[] { "PATH:" + d }, (a, step) =>
+                {
+                    Scene s = MainFrm.ActualScene;
+                    if (s == null) return;
+                    if (step == 2) { seen += G(s, "G!A!V1") + " "; Past(s, "GlobalCheck"); Past(s.MyGlobal, "DEFSaveTime"); }
+                    if (step == 4) { double v = 0; string t = ""; new Expression(s.MyGlobal, null).EvalExpression(0, "DEF!T!MODE", ref v, ref t); seen += t + " "; s.Close(); }
+                }, 15000);
+                Assert.Null(r.Error);
+            }
+            Assert.Equal("42 auto 84 auto ", seen);
+            Assert.True(File.Exists(d + "ALMERIA_DEFS.CFG") && File.Exists(d + "ALMERIA_GLOBALS.CFG"));
+        }
+
+        [Fact]
+        public void Job13_ChangedSceneFileReloadsAndF11ReloadsAtOnce()
+        {
+            string d = AppRun.Dir("ALMERIA_SCENES.VIS", Scene("MAIN", "CAPTION(\"one\")"));
+            string log = "";
+            Scene last = null;
+            AppRun r = AppRun.Start(new[] { "PATH:" + d }, (a, step) =>
+            {
+                Scene s = MainFrm.ActualScene;
+                if (s == null || s == last || step < 2) return;
+                last = s;
+                log += s.Text + " ";
+                if (s.Text == "three") { s.Close(); return; }
+                File.WriteAllText(d + "ALMERIA_SCENES.VIS", Scene("MAIN", "CAPTION(\"" + (s.Text == "one" ? "two" : "three") + "\")"));
+                File.SetLastWriteTime(d + "ALMERIA_SCENES.VIS", DateTime.Now.AddMinutes(log.Length));
+                if (s.Text == "one") Past(s.MyGlobal, "LastConfigCheck"); else AppRun.Key(s, Keys.F11);
+            }, 15000);
+            Assert.Null(r.Error);
+            Assert.Equal("one two three ", log);
+        }
+    
+        static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+        }
+
+        /// <summary>Presses a button of a dialog that the program shows modally.</summary>
+        static bool Answer(string formType, DialogResult res)
+        {
+            Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.GetType().Name == formType);
+            Button b = f == null ? null : f.Controls.OfType<Button>().FirstOrDefault(x => x.DialogResult == res || x.Text.Replace("&", "") == res.ToString());
+            if (b != null) b.PerformClick();
+            return b != null;
+        }
+
+        [Fact]
+        public void Job16_EditorMovesEditsAndSavesTheSceneFile()
+        {
+            string d = AppRun.Dir("SITE.VIS", Scene("MAIN", "LINKBACK(\"RESIEXITAPP\")\n" + Entry("PUSHBUTTON", "10,60,100,40",
+                "CAPTION(\"old\")\nHEADERCOLOR(RED)\nIMAGEUP(\"up.bmp\")\nRIGHTS_CLICK(\"ADMIN\")")));
+            string file = null;
+            int phase = 0;
+            Scene last = null;
+            AppRun r = AppRun.Start(new[] { "PATH:" + d, "CFG:SITE.VIS", "EDIT" }, (a, step) =>
+            {
+                Scene s = MainFrm.ActualScene;
+                VIS_EDITOR ed = s == null ? null : s.MyGlobal.MyEditor;
+                if (s == null || step < 2) return;
+                if (phase == 0) { AppRun.Key(s, Keys.F12); phase++; return; }
+                if (ed == null || (s == last && phase % 2 == 0)) return;
+                ImageButton b = s.Controls.OfType<ImageButton>().FirstOrDefault(x => x.entry.Caption != "");
+                switch (phase++)
+                {
+                    case 1:                      // select, move 10 right and 1 down, Update
+                        Mouse(b, "MouseDown", 5, 5); Mouse(b, "MouseUp", 5, 5);
+                        AppRun.Key(s, Keys.K | Keys.Shift); AppRun.Key(s, Keys.M);
+                        last = s;
+                        Field<Button>(ed, "button1").PerformClick();
+                        break;
+                    case 2:                      // the scene is shown again: edit the caption in ExprEditor
+                        Mouse(b, "MouseDown", 5, 5);
+                        Field<TabControl>(ed, "VIS").SelectedTab = Field<TabPage>(ed, "tabObject1");
+                        TextBox cap = Field<TextBox>(ed, "oCaption");
+                        s.BeginInvoke((Action)(() => typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cap, new object[] { EventArgs.Empty })));
+                        break;
+                    case 3:
+                        ExprEditor ee = Application.OpenForms.OfType<ExprEditor>().FirstOrDefault();
+                        if (ee == null || ee.ExprEdit.Text != "\"old\"") { phase--; return; }
+                        ee.ExprEdit.Text = "\"new\"";
+                        Answer("ExprEditor", DialogResult.OK);
+                        break;
+                    case 4:
+                        last = s;
+                        Field<Button>(ed, "button1").PerformClick();
+                        break;
+                    case 5:                      // the scene is shown again: Save, and Yes
+                        file = b.Text;
+                        Button save = Field<Button>(ed, "button13");
+                        s.BeginInvoke((Action)(() => save.PerformClick()));
+                        break;
+                    case 6:
+                        if (!Answer("MessageBoxForm", DialogResult.Yes)) phase--;
+                        break;
+                    default:
+                        NewEntryStruct e = (NewEntryStruct)((NewSceneStruct)s.MyGlobal.MyScenes[0]).Entries[0];
+                        file += " " + e.HeaderFontColor.Name + " " + e.ImageUp + " " + e.RightsClick + "\n" + File.ReadAllText(d + "SITE.VIS");
+                        s.Close();
+                        break;
+                }
+            }, 20000);
+            Assert.Null(r.Error);
+            Assert.NotNull(file);
+            Assert.StartsWith("new Red up.bmp ADMIN\n", file);
+            Assert.Contains("POS(20,61,100,40)", file);
+            Assert.Contains("CAPTION(\"new\")", file);
+            AppRun c = AppRun.Start(new[] { "COMPILE", "PATH:" + d, "CFG:SITE.VIS" });
+            Assert.Contains("Successfully finished without errors!", c.Output);
+        }
+    }
+}
