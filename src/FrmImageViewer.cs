@@ -166,7 +166,7 @@ namespace WELDEREN
 
                 }
 
-                Bilder = Directory.GetFileSystemEntries(MyImageDetailPath);
+                Bilder = Directory.GetFileSystemEntries(MyGlobal.LINUXFilePath(MyImageDetailPath));
 
             }
             catch
@@ -185,7 +185,7 @@ namespace WELDEREN
 
                 }
 
-                Bilder = Directory.GetFileSystemEntries(MyImageDetailPath);
+                Bilder = Directory.GetFileSystemEntries(MyGlobal.LINUXFilePath(MyImageDetailPath));
 
             }
 

@@ -1942,10 +1942,9 @@ namespace WELDEREN
         {
             string OldTitle = this.Text;
             this.Text = "Reloading ALMERIA_SCENES.VIS";
-            // Writes the four position values as "X,Y,W,H", for example 10,20,100,40, for the
-            // entry found by scene name and original name; the on-screen name is not used for the
-            // lookup.
-            MyGlobal.UpdatePositionInFile(sScene.Text, enOriginalName.Text, enX.Value + "," + enY.Value + "," + enW.Value + "," + enH.Value);
+            // Writes the four position values as "X,Y,W,H", for example 10,20,100,40, in place of
+            // the entry's stored position in the scene found by name.
+            MyGlobal.UpdatePositionInFile(sScene.Text, MyButton.entry.l + "," + MyButton.entry.t + "," + MyButton.entry.w + "," + MyButton.entry.h, enX.Value + "," + enY.Value + "," + enW.Value + "," + enH.Value);
             // The configuration is reloaded from the file, so edits in memory that were not saved
             // are replaced by the file content.
             MyGlobal.LoadConfig();

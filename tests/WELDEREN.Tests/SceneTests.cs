@@ -251,9 +251,16 @@ namespace WELDEREN.Tests
                     case 6:
                         if (!Answer("MessageBoxForm", DialogResult.Yes)) phase--;
                         break;
-                    default:
+                    case 7:                      // saved and loaded again; move 1 right once more and store the position (Pos)
                         NewEntryStruct e = (NewEntryStruct)((NewSceneStruct)s.MyGlobal.MyScenes[0]).Entries[0];
                         file += " " + e.HeaderFontColor.Name + " " + e.ImageUp + " " + e.RightsClick + "\n" + File.ReadAllText(d + "SITE.VIS");
+                        Mouse(b, "MouseDown", 5, 5); Mouse(b, "MouseUp", 5, 5);
+                        AppRun.Key(s, Keys.K);
+                        last = s;
+                        Field<Button>(ed, "button14").PerformClick();
+                        break;
+                    default:
+                        file += "\n" + File.ReadAllText(d + "SITE.VIS");
                         s.Close();
                         break;
                 }
@@ -263,8 +270,82 @@ namespace WELDEREN.Tests
             Assert.StartsWith("new Red up.bmp ADMIN\n", file);
             Assert.Contains("POS(20,61,100,40)", file);
             Assert.Contains("CAPTION(\"new\")", file);
+            Assert.Contains("POS(21,61,100,40)", file);
             AppRun c = AppRun.Start(new[] { "COMPILE", "PATH:" + d, "CFG:SITE.VIS" });
             Assert.Contains("Successfully finished without errors!", c.Output);
+        }
+    
+        static string Picture(string dir, string name, int w, int h)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(dir + name));
+            using (System.Drawing.Bitmap b = new System.Drawing.Bitmap(w, h)) b.Save(dir + name, System.Drawing.Imaging.ImageFormat.Bmp);
+            return name;
+        }
+
+        [Fact]
+        public void Job14_ListElementShowsEntriesRowClickSelectsAndRunsCommand_LImgShowsImage()
+        {
+            string d = AppRun.Dir("ALMERIA_SCENES.VIS", "LIST(\"NAMES.LST\",1)\n" + Scene("MAIN", "LINKBACK(\"RESIEXITAPP\")\n" +
+                Entry("LIST", "10,60,200,100", "ALIGN(LIST)\nCAPTION(LIST(0;\"NAME\";0)+\";\"+LIST(0;\"NAME\";1))\n" +
+                    "SETVALUE(S(G!A!V1)=ME!A!VALUE,LISTDO(0;\"COMMAND\";ME!A!VALUE;5))") +
+                Entry("TEXT", "10,200,50,50", "CAPTION(\"pic\")\nIMAGECHANGE(L_IMG(0;1))")),
+                "NAMES.LST", "NAME=Alpha\nPRIORITY=1\nNAME=Bravo\nVISIBLE=NO\nPRIORITY=2\nNAME=Charlie\nIMAGE=c.bmp\nCMD=@S(G!A!V2)=ME!A!VALUE*2\nPRIORITY=3\n");
+            Picture(d, "c.bmp", 7, 5);
+            string log = null;
+            AppRun r = AppRun.Start(new[] { "PATH:" + d }, (a, step) =>
+            {
+                Scene s = MainFrm.ActualScene;
+                if (s == null || step < 3) return;
+                ImageButton l = s.Controls.OfType<ImageButton>().First(b => b.entry.Typ == NewEntryTypes.ET_LIST);
+                int y = l.BorderY + (int)(l.ListHeigth * 1.5);
+                Click(l, 10, y);
+                ImageButton p = Btn(s, "pic");
+                log = l.Text + " " + l.DblValue + " " + G(s, "G!A!V1") + " " + G(s, "G!A!V2") + " " + (p.Image == null ? "none" : p.Image.Width + "x" + p.Image.Height);
+                AppRun.Key(s, Keys.Escape);
+            }, 15000);
+            Assert.Null(r.Error);
+            Assert.Equal("Alpha;Charlie 1 1 10 7x5", log);
+        }
+
+        [Fact]
+        public void Job15_ScreenSaverShowsTheFolderPicturesAfterIdleTime_ClickEndsIt()
+        {
+            string d = AppRun.Dir("ALMERIA_SCENES.VIS", "SCREEN_SAVER(\"PICS\",\"NEXT\",1,1)\n" + Scene("MAIN", "LINKBACK(\"RESIEXITAPP\")"));
+            Picture(d, "PICS/a.bmp", 9, 4);
+            string log = "";
+            AppRun r = AppRun.Start(new[] { "PATH:" + d }, (a, step) =>
+            {
+                FImageViewer v = Application.OpenForms.OfType<FImageViewer>().FirstOrDefault();
+                PictureBox pb = v == null ? null : v.Controls.OfType<PictureBox>().FirstOrDefault();
+                if (pb != null && pb.Image != null)
+                {
+                    log += "saver " + pb.Image.Width + "x" + pb.Image.Height + " ";
+                    typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pb, new object[] { EventArgs.Empty });
+                }
+                else if (v == null && log != "" && MainFrm.ActualScene != null) { log += "scene"; AppRun.Key(MainFrm.ActualScene, Keys.Escape); }
+            }, 15000);
+            Assert.Null(r.Error);
+            Assert.Equal("saver 9x4 scene", log);
+        }
+
+        /// <summary>PlaySound is Windows' winmm: Mono's DllImport log shows each call; the page timeout after them ends the program.</summary>
+        [Fact]
+        public void Job17_ClickSoundAndWavPlayLookInMusicAudioAndFolder_FailQuietly()
+        {
+            string d = AppRun.Dir("ALMERIA_SCENES.VIS", "CLICKSOUND(\"click.wav\")\n" +
+                Scene("MAIN", "ONENTER(WAVPLAY(\"bell.wav\"))\nPAGETIMEOUT(1)\nLINKBACK(\"RESIEXITAPP\")"), "bell.wav", "x", "click.wav", "x");
+            foreach (string f in new[] { "MUSIC", "AUDIO" }) { Directory.CreateDirectory(d + f); File.WriteAllText(d + f + "/bell.wav", "x"); }
+            System.Diagnostics.ProcessStartInfo p = new System.Diagnostics.ProcessStartInfo("mono", "WELDEREN.exe PATH:" + d);
+            p.WorkingDirectory = Path.GetDirectoryName(typeof(MainFrm).Assembly.Location);
+            p.UseShellExecute = false;
+            p.RedirectStandardOutput = true;
+            p.EnvironmentVariables["MONO_LOG_LEVEL"] = "info";
+            p.EnvironmentVariables["MONO_LOG_MASK"] = "dll";
+            System.Diagnostics.Process pr = System.Diagnostics.Process.Start(p);
+            string o = pr.StandardOutput.ReadToEnd();
+            Assert.True(pr.WaitForExit(30000));
+            Assert.Equal(0, pr.ExitCode);
+            Assert.Equal(4, o.Split('\n').Count(l => l.Contains("attempting to load: 'WINMM'")));
         }
     }
 }
