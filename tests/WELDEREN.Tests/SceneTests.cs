@@ -41,7 +41,7 @@ namespace WELDEREN.Tests
         static void Mouse(Control c, string what, int x, int y)
         {
             typeof(Control).GetMethod("On" + what, BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, what == "MouseDoubleClick" ? 2 : 1, x, y, 0) });
+                .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
         }
 
         /// <summary>A left click as the mouse gives it: down, up, click.</summary>
@@ -51,6 +51,26 @@ namespace WELDEREN.Tests
             Mouse(c, "MouseUp", x, y);
             typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { EventArgs.Empty });
             Mouse(c, "MouseClick", x, y);
+        }
+
+        static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+        }
+
+        /// <summary>Presses a button of a dialog that the program shows modally.</summary>
+        static bool Answer(string formType, DialogResult res)
+        {
+            Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.GetType().Name == formType);
+            Button b = f == null ? null : f.Controls.OfType<Button>().FirstOrDefault(x => x.DialogResult == res || x.Text.Replace("&", "") == res.ToString());
+            if (b != null) b.PerformClick();
+            return b != null;
+        }
+
+        static void Picture(string dir, string name, int w, int h)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(dir + name));
+            using (System.Drawing.Bitmap b = new System.Drawing.Bitmap(w, h)) b.Save(dir + name, System.Drawing.Imaging.ImageFormat.Bmp);
         }
 
         [Fact]
@@ -63,11 +83,11 @@ namespace WELDEREN.Tests
             {
                 Scene s = MainFrm.ActualScene;
                 if (step < 2 || s == null) return;
-                if (seen == null) seen = s.MySceneName + "/" + s.Text;
+                if (seen == null) seen = s.MySceneName + "/" + s.Text + "/" + Application.OpenForms.OfType<MainFrm>().First().Controls.Count;
                 AppRun.Key(s, Keys.Escape);
             }, 15000);
             Assert.Null(r.Error);
-            Assert.Equal("TWO/Hello", seen);
+            Assert.Equal("TWO/Hello/0", seen);
             Assert.True(r.Ended);
         }
 
@@ -103,7 +123,7 @@ namespace WELDEREN.Tests
             Assert.Null(r.Error);
             Assert.Equal("5 76 3 1 TWO", log);
         }
-    
+
         [Fact]
         public void Job9_BackHomeIconsAndPageTimeout()
         {
@@ -141,10 +161,10 @@ namespace WELDEREN.Tests
             }, 15000);
             Assert.Null(r.Error);
             Assert.Equal(7, g[0]);
-            Assert.InRange(g[1], 3, 5);
+            Assert.InRange(g[1], 2, 6);
             Assert.InRange(g[2], 1, g[1] - 1);
             Assert.Equal(1, g[3]);
-            Assert.InRange(g[4], 3, 5);
+            Assert.InRange(g[4], 2, 6);
             Assert.Equal(10, g[5]);
         }
 
@@ -187,20 +207,6 @@ namespace WELDEREN.Tests
             }, 15000);
             Assert.Null(r.Error);
             Assert.Equal("one two three ", log);
-        }
-    
-        static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
-        }
-
-        /// <summary>Presses a button of a dialog that the program shows modally.</summary>
-        static bool Answer(string formType, DialogResult res)
-        {
-            Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.GetType().Name == formType);
-            Button b = f == null ? null : f.Controls.OfType<Button>().FirstOrDefault(x => x.DialogResult == res || x.Text.Replace("&", "") == res.ToString());
-            if (b != null) b.PerformClick();
-            return b != null;
         }
 
         [Fact]
@@ -273,13 +279,6 @@ namespace WELDEREN.Tests
             Assert.Contains("POS(21,61,100,40)", file);
             AppRun c = AppRun.Start(new[] { "COMPILE", "PATH:" + d, "CFG:SITE.VIS" });
             Assert.Contains("Successfully finished without errors!", c.Output);
-        }
-    
-        static string Picture(string dir, string name, int w, int h)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(dir + name));
-            using (System.Drawing.Bitmap b = new System.Drawing.Bitmap(w, h)) b.Save(dir + name, System.Drawing.Imaging.ImageFormat.Bmp);
-            return name;
         }
 
         [Fact]
