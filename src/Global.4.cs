@@ -643,6 +643,7 @@ namespace WELDEREN
 
 			StreamReader reader = new StreamReader(response.GetResponseStream());
 			string s = reader.ReadToEnd();
+			response.Close();
 			return s;
 		}	
 	}
