@@ -77,6 +77,16 @@ namespace WELDEREN.Tests
             return d;
         }
 
+        /// <summary>A loopback port that nobody listens on now.</summary>
+        public static int FreePort()
+        {
+            System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start();
+            int p = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return p;
+        }
+
         /// <summary>The example scene directory of the repository.</summary>
         public static string Example
         {

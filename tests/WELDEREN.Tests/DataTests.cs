@@ -34,15 +34,6 @@ namespace WELDEREN.Tests
             return "INIT_START\n" + string.Concat(calcs.Select(c => "    CALC(" + c + ")\n")) + "INIT_END\n";
         }
 
-        static int FreePort()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int p = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return p;
-        }
-
         [Fact]
         public void Odbc_SceneShowsTheRows_UpdateChangesOne()
         {
@@ -85,7 +76,7 @@ namespace WELDEREN.Tests
         [Fact]
         public void Sql_NoServer_ShowsItsMessage_AnswersZero_SceneRuns()
         {
-            string cs = "Server=127.0.0.1," + FreePort() + ";Database=welderen;User Id=welderen;Password=welderen;Connect Timeout=2";
+            string cs = "Server=127.0.0.1," + AppRun.FreePort() + ";Database=welderen;User Id=welderen;Password=welderen;Connect Timeout=2";
             string dir = AppRun.Dir("ALMERIA_SCENES.VIS", "SQL(\"" + cs + "\")\n" +
                 Init("S(G!A!V1)=7", "S(G!A!V1)=SQL(\"READ\";0)", "S(G!A!V2)=1") + Main + "SCENE_END\n");
             string message = null;

@@ -13,15 +13,6 @@ namespace WELDEREN.Tests
 {
     public class MailDbxTests
     {
-        static int FreePort()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int p = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return p;
-        }
-
         static string Scene(string links, string captions)
         {
             return links + "SCENE_START(\"MAIN\")\n    TEMPLATE(\"BLANK.SCREEN\")\n    CAPTION(\"Links\")\n    LINKBACK(\"RESIEXITAPP\")\n" + captions + "SCENE_END\n";
@@ -44,7 +35,7 @@ namespace WELDEREN.Tests
         /// </summary>
         class Dovecot : IDisposable
         {
-            public int Port = FreePort();
+            public int Port = AppRun.FreePort();
             string Dir = AppRun.Dir("passwd", "test:{PLAIN}secret\n");
 
             public Dovecot(params string[] mails)
@@ -83,7 +74,7 @@ namespace WELDEREN.Tests
         public void DbxLinks_HoldAndReconnect_DeadPortLeavesProgramRunning_StopPrompt()
         {
             DBXUnit unit = new DBXUnit();
-            int dead = FreePort();
+            int dead = AppRun.FreePort();
             string dir = AppRun.Dir("ALMERIA_SCENES.VIS", Scene(
                 "DBX_SERVER(127.0.0.1," + unit.Port + ")\nDBX_UNIT(0,\"ZonePro1261\",7)\nDBX_SERVER(127.0.0.1," + dead + ")\n",
                 ""));

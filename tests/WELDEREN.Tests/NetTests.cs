@@ -14,15 +14,6 @@ namespace WELDEREN.Tests
     /// <summary>The network links of the scene file, each against a peer on loopback.</summary>
     public class NetTests
     {
-        static int FreePort()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int p = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return p;
-        }
-
         /// <summary>Runs a scene file of the given link lines, scene MAIN (with the given lines) and scene
         /// TWO until done(shown scene) holds, at most 20 s, then quits. Null when done held without error.</summary>
         static string Run(string links, string main, Func<Scene, bool> done)
@@ -112,7 +103,7 @@ namespace WELDEREN.Tests
         [Fact]
         public void PolicyServer_AnswersARequestSentInTwoPieces_Once()
         {
-            int port = FreePort();
+            int port = AppRun.FreePort();
             string got = null;
             Thread t = Client(port, c =>
             {
@@ -130,7 +121,7 @@ namespace WELDEREN.Tests
         [Fact]
         public void ModbusSlave_TestClientWritesAndReads_FC16FC6FC3()
         {
-            int port = FreePort();
+            int port = AppRun.FreePort();
             byte[][] a = new byte[3][];
             string err = null;
             Thread t = Client(port, c =>
@@ -149,7 +140,7 @@ namespace WELDEREN.Tests
         [Fact]
         public void TextServer_DoGotoPageDefsAndUnknownCommand()
         {
-            int port = FreePort();
+            int port = AppRun.FreePort();
             string[] a = new string[5];
             string err = null;
             Thread t = Client(port, c =>
@@ -169,7 +160,7 @@ namespace WELDEREN.Tests
         [Fact]
         public void TextServer_LineProtocol_KeepsTheWholeArgument()
         {
-            int port = FreePort();
+            int port = AppRun.FreePort();
             string[] a = new string[2];
             string err = null;
             Thread t = Client(port, c =>
@@ -185,7 +176,7 @@ namespace WELDEREN.Tests
         [Fact]
         public void ModbusClient_ReadsAndWritesTheProgramsOwnSlave()
         {
-            int port = FreePort();
+            int port = AppRun.FreePort();
             Assert.Null(Run("MODBUSTCP(" + port + ")\nMODBUSTCP_SERVER(127.0.0.1," + port + ",1,100,10)",
                 " ONENTER(MBSERVER(0;\"u16\";4;1234),MODBUS(0;\"f32\";10;1.5))\n" + Entry("MODBUS(0;\"u16\";5)") + Entry("MBSERVER(0;\"f32\";9)"),
                 s => Shows(s, "1234.00") && Shows(s, "1.50")));
@@ -262,7 +253,7 @@ namespace WELDEREN.Tests
                 Process ip = Process.Start(new ProcessStartInfo("sh", "-c \"ip link set lo up && ip route add default dev lo\"") { UseShellExecute = false });
                 ip.WaitForExit();
                 if (ip.ExitCode != 0) { err = "ip failed"; return; }
-                err = Run("UDP_SOCKET(" + FreePort() + ")", " ONENTER(UDPSEND(\"hi\"),S(G!T!V1)=UDPRECEIVE())\n" + Entry("G!T!V1"), s => Shows(s, "hi\0"));
+                err = Run("UDP_SOCKET(" + AppRun.FreePort() + ")", " ONENTER(UDPSEND(\"hi\"),S(G!T!V1)=UDPRECEIVE())\n" + Entry("G!T!V1"), s => Shows(s, "hi\0"));
             });
             ns.Start();
             ns.Join();
