@@ -15,10 +15,7 @@ namespace WELDEREN.Tests
 
         static string Dir(int logoff, string init)
         {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            int port = AppRun.FreePort();
             // MAIN shows the element twice, once also with VISIBLE(1): both hide without the right.
             string view = string.Format(Entry, 10, Secret, "RIGHTS_VIEW(\"VIEW\")");
             return AppRun.Dir("ALMERIA_SCENES.VIS", "USERTCP_SERVER(" + port + ")\nUSERTCP_CLIENT(127.0.0.1;" + port + ")\n" + init +
