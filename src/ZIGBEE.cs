@@ -284,6 +284,7 @@ namespace WELDEREN
         /// </summary>
         public void Close()
         {
+            GC.SuppressFinalize(this);  // closed once: no second close (and mail) on the finalizer thread
             this.MyGlobal.SendMail("STREETLIGHT:INFO:Stopping ZIGBEE communication with lamps", "INFO:Stopping ZIGBEE communcation with lamps","");
             this.SaveLamps();
             this.Stop();
@@ -305,8 +306,8 @@ namespace WELDEREN
         }
 
         /// <summary>
-        /// The finalizer calls Close, so mail, save and port shutdown can also run during garbage
-        /// collection.
+        /// The finalizer calls Close for a link that was never closed, so mail, save and port
+        /// shutdown can also run during garbage collection.
         /// </summary>
         ~ZIGBEE()
         {

@@ -149,7 +149,7 @@ namespace WELDEREN.Tests
             string p = "\"/dev/ttyWELDEREN-none\"";
             bool shown = false;
             AppRun r = Run("MODBUSRTU_MASTER(" + p + ",9600,0,0,0)\nKNX_MASTER(" + p + ",9600,1.1.1)\nASCII_MASTER(" + p + ",9600,8,0,1,13)\n" +
-                "RELUX_MASTER(" + p + ",1)", Entry("MODBUSRTU(0;\"u16\";1;10)"), (s, n) =>
+                "ZIGBEE_SERVER(" + p + ",9600)\nRELUX_MASTER(" + p + ",1)", Entry("MODBUSRTU(0;\"u16\";1;10)"), (s, n) =>
             {
                 if (n == 1)
                 {
