@@ -15,11 +15,13 @@ namespace WELDEREN.Tests
             string vis = links + "\nSCENE_START(\"MAIN\")\n TEMPLATE(\"BLANK.SCREEN\")\n" + entries + "SCENE_END\n";
             string dir = AppRun.Dir("ALMERIA_SCENES.VIS", vis);
             DateTime end = DateTime.Now.AddSeconds(seconds);
-            return AppRun.Start(new[] { "PATH:" + dir }, (r, n) =>
+            AppRun a = AppRun.Start(new[] { "PATH:" + dir }, (r, n) =>
             {
                 Scene s = MainFrm.ActualScene;
                 if (s != null && (step(s, n) || DateTime.Now > end)) { s.NextLink = "RESIEXITAPP"; s.Close(); }
             }, (seconds + 20) * 1000);
+            Assert.True(DateTime.Now < end.AddSeconds(15), "the program did not end: its links did not stop");
+            return a;
         }
 
         static string Entry(string caption)
@@ -79,7 +81,7 @@ namespace WELDEREN.Tests
                         Eval(s, "KNX(0;1.2.3;1)");
                         d.Telegram("3.0.5", "17");
                     }
-                    return (shown = Shows(s, "17")) && d.Bus.ContainsKey("1.2.3");
+                    return (shown = Shows(s, "17")) && d.Has("#WG1.2.3=1");
                 });
                 Assert.Null(r.Error);
                 Assert.True(r.Ended);
