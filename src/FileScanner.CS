@@ -180,7 +180,7 @@ namespace WELDEREN
 				if (str[i]==')') op--;
 				if (op==0) break;
 			}
-			str=str.Substring(i+1,str.Length-i-1);
+			str=(i<str.Length)?str.Substring(i+1,str.Length-i-1):"";
 
 			if (AArgument!="")
 			{
@@ -232,7 +232,7 @@ namespace WELDEREN
 					break;
 				}
 			}
-			str=str.Substring(i+1,str.Length-i-1);
+			str=(i<str.Length)?str.Substring(i+1,str.Length-i-1):"";
 
 			if (AArgument!="")
 			{
@@ -277,7 +277,7 @@ namespace WELDEREN
 					break;
 				}
 			}
-			str=str.Substring(i+1,str.Length-i-1);
+			str=(i<str.Length)?str.Substring(i+1,str.Length-i-1):"";
 
 			if (AArgument!="")
 			{
@@ -329,7 +329,7 @@ namespace WELDEREN
 					break;
 				}
 			}
-			str=str.Substring(i+1,str.Length-i-1);
+			str=(i<str.Length)?str.Substring(i+1,str.Length-i-1):"";
 
 			if (AArgument!="")
 			{
@@ -374,7 +374,7 @@ namespace WELDEREN
 					break;
 				}
 			}
-			str=str.Substring(i+1,str.Length-i-1);
+			str=(i<str.Length)?str.Substring(i+1,str.Length-i-1):"";
 
 			if (AArgument!="")
 			{
@@ -426,7 +426,7 @@ namespace WELDEREN
 					break;
 				}
 			}
-			str=str.Substring(i+1,str.Length-i-1);
+			str=(i<str.Length)?str.Substring(i+1,str.Length-i-1):"";
 
 			if (AArgument!="")
 			{
@@ -471,7 +471,7 @@ namespace WELDEREN
 					break;
 				}
 			}
-			str=str.Substring(i+1,str.Length-i-1);
+			str=(i<str.Length)?str.Substring(i+1,str.Length-i-1):"";
 
 			if (AArgument!="")
 			{

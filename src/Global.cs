@@ -363,10 +363,10 @@ namespace WELDEREN
             byte[] receivedbytes = new Byte[1024];
             IPEndPoint remoteIpEndPoint = new IPEndPoint(IPAddress.Any, 0);
  
-            if (MyUDPPort != -1)
+            if (MyUDPPort != -1 && MyUDP.Available > 0)
             {
-                // Receive blocks until a datagram arrives, so the caller's thread waits here; the
-                // buffer made above is replaced by the one Receive returns.
+                // Only a datagram that is already waiting is read, so Receive does not block the
+                // caller's thread; the buffer made above is replaced by the one Receive returns.
                 receivedbytes = MyUDP.Receive(ref remoteIpEndPoint);
 
                 // The whole datagram is decoded, so the zero byte that UDPSend appends stays at
@@ -376,7 +376,7 @@ namespace WELDEREN
             else
                 AString = "";
 
-            // True only when text was received; with UDP off the result is always false.
+            // True only when text was received; with UDP off or nothing waiting the result is false.
             if (AString != "")
                 return true;
             else

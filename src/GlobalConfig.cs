@@ -85,6 +85,8 @@ namespace WELDEREN
             Cfg.DialogButtonFontName = "Arial";
             Cfg.DialogButtonFontSize = 10;
             Cfg.DialogButtonFontStyle = System.Drawing.FontStyle.Regular;
+            // A file without SCENEPROCESSORTIME behaves as one with SCENEPROCESSORTIME(1).
+            Cfg.SceneProcessorTime = 1;
 
             // No global button image unless a BUTTON line sets one. Scenes and entries inherit
             // this field.

@@ -640,7 +640,7 @@ namespace WELDEREN
                     MyWrite.WriteLine("GROUPS=" + MyEntry.Groups);
                     MyWrite.WriteLine("FAVOURITE=" + (MyEntry.Favorit ? "YES" : "NO"));
                     MyWrite.WriteLine("IMAGE=" + MyEntry.ImgName);
-                    MyWrite.WriteLine("PARAMA=" + MyEntry.ParamA);
+                    MyWrite.WriteLine("PARAMA=" + (MyGlobal.IsNotEmpty(MyEntry.ParamAText) ? MyEntry.ParamAText : MyEntry.ParamA.ToString()));
                     MyWrite.WriteLine("PARAMB=" + MyEntry.ParamB);
                     MyWrite.WriteLine("PARAMC=" + MyEntry.ParamC);
                     MyWrite.WriteLine("PARAMD=" + MyEntry.ParamD);
@@ -726,6 +726,7 @@ namespace WELDEREN
                     else if (MyLine.StartsWith("PARAMA="))
                     {
                         MyEntry.ParamA = 0;
+                        MyEntry.ParamAText = "";
                         // A non-numeric value is kept as text, which may be an '@' expression, and
                         // ParamA stays 0.
                         if (!double.TryParse(MyLine.Substring(7, MyLine.Length - 7), out MyEntry.ParamA))

@@ -541,6 +541,25 @@ namespace WELDEREN
             MBType = RTUMODBUS_Requests.WRITE_MULTIPLE_REGISTER;
         }
 
+        public void DoForceSingleCoil(int BusAdr, int Coil, int Value, int Repeats)
+        {
+            MBAdr = BusAdr;
+            MBReg = Coil - 1;
+            // A coil is switched on by sending 0xFF00 and off by sending 0x0000.
+            MBValue = (Value != 0) ? 0xFF00 : 0;
+            MBRepeats = Repeats;
+            MBType = RTUMODBUS_Requests.FORCE_SINGLE_COIL;
+        }
+
+        public void DoReadCoils(int BusAdr, int Coil, int Count, int Repeats)
+        {
+            MBAdr = BusAdr;
+            MBReg = Coil - 1;
+            MBValue = Count;
+            MBRepeats = Repeats;
+            MBType = RTUMODBUS_Requests.READ_MULTIPLE_COILS;
+        }
+
         public bool Running
         {
             get
@@ -640,6 +659,25 @@ namespace WELDEREN
             // Every send restarts the receive parser at the address byte.
             RXState = 0;
             _tmp = null;
+        }
+
+        // Read coils (1) and force single coil (5) are framed like the register requests: the
+        // zero-based coil address and the count or value big-endian, the CRC low byte first.
+        private void SendCoilRequest(int Busnr, int Function, int Coil, int Value)
+        {
+            byte[] _tmp = new byte[8];
+
+            _tmp[0] = ((byte)(Busnr));
+            _tmp[1] = ((byte)(Function));
+            _tmp[2] = ((byte)((Coil >> 8) & 255));
+            _tmp[3] = ((byte)((Coil & 255)));
+            _tmp[4] = ((byte)((Value >> 8) & 255));
+            _tmp[5] = ((byte)(Value & 255));
+            int crc = CRC16(6, _tmp);
+            _tmp[6] = ((byte)((crc & 255)));
+            _tmp[7] = ((byte)((crc >> 8) & 255));
+            MyPort.Send(_tmp);
+            RXState = 0;
         }
 
         private void SendReadHoldingRegister(int Busnr, int Register, int Anzahl)
@@ -857,6 +895,13 @@ namespace WELDEREN
                                         MODBUS_WriteHoldingRegInversDWord(wl.CmdBusAdr, wl.CmdRegister, wl.CmdValue);
                                         DoWriteMultipleRegisterU16(wl.CmdBusAdr, wl.CmdRegister, 2, 4);
                                         break;
+                                    case RTUCommands.WRITE_SINGLE_COIL:
+                                        if (wl.CmdRegister - 1 < MODBUS_MAX_COILS)
+                                        {
+                                            MODBUS_COILS[wl.CmdBusAdr, wl.CmdRegister - 1] = (wl.CmdValue != 0);
+                                        }
+                                        DoForceSingleCoil(wl.CmdBusAdr, wl.CmdRegister, wl.CmdValue, 4);
+                                        break;
                                 }
                                 S = 10;
                             }
@@ -905,6 +950,9 @@ namespace WELDEREN
                                         case "f32":
                                             DoReadHoldingRegisterU16(rl.BusAdr, rl.Register, (rl.Count * 2), 2);
                                             break;
+                                        case "c":
+                                            DoReadCoils(rl.BusAdr, rl.Register, rl.Count, 2);
+                                            break;
                                     }
                                     S = 10;
                                 }
@@ -931,6 +979,12 @@ namespace WELDEREN
                                     RTUAlive = (1000 / MySpeed);
                                     S = 20;
                                     break;
+                                case RTUMODBUS_Requests.FORCE_SINGLE_COIL:
+                                case RTUMODBUS_Requests.READ_MULTIPLE_COILS:
+                                    SendCoilRequest(MBAdr, (int)MBType, MBReg, MBValue);
+                                    RTUAlive = (1000 / MySpeed);
+                                    S = 20;
+                                    break;
                                 default:
                                     S = 0;
                                     break;
@@ -946,7 +1000,7 @@ namespace WELDEREN
                                 //
                                 // Bearbeiten Schreiben Register
                                 //
-                                if (MBType == RTUMODBUS_Requests.PRESET_SINGLE_REGISTER)
+                                if (MBType == RTUMODBUS_Requests.PRESET_SINGLE_REGISTER || MBType == RTUMODBUS_Requests.FORCE_SINGLE_COIL)
                                 {
 
                                     //
@@ -967,7 +1021,7 @@ namespace WELDEREN
                                             break;
                                         case 1:
                                             RX[1] = tmp[cnt];           // put answer in RX
-                                            if ((byte)6 == tmp[cnt])
+                                            if ((byte)MBType == tmp[cnt])
                                             {
                                                 RXState++;
                                             }
@@ -1002,8 +1056,8 @@ namespace WELDEREN
                                             break;
                                         case 7:                             // Empfang Data//CRC
                                             CheckCRC |= (tmp[cnt] << 8);            // Highteil CRC
-                                            // A single-register write is answered with an echo of
-                                            // its first six bytes, so the CRC is checked over
+                                            // A single-register or single-coil write is answered
+                                            // with an echo of its first six bytes, so the CRC is checked over
                                             // RX[0..5]. On a mismatch the state resets and the
                                             // request stays pending until the timeout retries it.
                                             if (CRC16(6, RX) == CheckCRC)           // CRC okay
@@ -1085,7 +1139,7 @@ namespace WELDEREN
                                     }
                                 }
 
-                                if (MBType == RTUMODBUS_Requests.READ_HOLDING_REGISTER)
+                                if (MBType == RTUMODBUS_Requests.READ_HOLDING_REGISTER || MBType == RTUMODBUS_Requests.READ_MULTIPLE_COILS)
                                 {
                                     switch (RXState)
                                     {
@@ -1102,7 +1156,7 @@ namespace WELDEREN
                                             break;
                                         case 1:
                                             RX[1] = tmp[cnt];
-                                            if ((byte)3 == tmp[cnt])
+                                            if ((byte)MBType == tmp[cnt])
                                             {
                                                 RXState++;
                                             }
@@ -1132,11 +1186,12 @@ namespace WELDEREN
                                             break;
                                         // State 3 stores the first data byte and state 4 collects
                                         // the rest until RXCounter reaches RXPoints. After that
-                                        // the two CRC bytes follow in states 5 and 6.
+                                        // the two CRC bytes follow in states 5 and 6; a coil
+                                        // answer of one data byte goes on to them at once.
                                         case 3:
                                             RX[3 + RXCounter] = tmp[cnt];
                                             RXCounter++;
-                                            RXState++;
+                                            RXState = (RXCounter >= RXPoints) ? 5 : 4;
                                             break;
                                         case 4:
                                             RX[3 + RXCounter] = tmp[cnt];
@@ -1162,7 +1217,14 @@ namespace WELDEREN
                                                 // DoReadHoldingRegisterU16, so the cache is indexed
                                                 // by the zero-based bus address of each register.
                                                 int I = MBReg;
-                                                for (i = 0; i < RXPoints / 2; i++)
+                                                // A coil answer packs eight coils a byte, the lowest
+                                                // coil in bit 0 of the first byte; the padding bits
+                                                // past the count asked for are ignored.
+                                                for (i = 0; MBType == RTUMODBUS_Requests.READ_MULTIPLE_COILS && i < MBValue && i < RXPoints * 8 && I + i < MODBUS_MAX_COILS; i++)
+                                                {
+                                                    MODBUS_COILS[MBAdr, I + i] = (RX[3 + i / 8] & (1 << (i % 8))) != 0;
+                                                }
+                                                for (i = 0; MBType == RTUMODBUS_Requests.READ_HOLDING_REGISTER && i < RXPoints / 2; i++)
                                                 {
                                                     // A slave address or register range beyond the cache
                                                     // ends the copy early, but the response still counts

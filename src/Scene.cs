@@ -510,7 +510,7 @@ namespace WELDEREN
 									// parse list and entry
 									WELDEREN.Scanner s2;
 									s2=new WELDEREN.Scanner();
-									s2.Load(MyBtn.entry.OnRepaintImage.Substring(14, MyBtn.entry.OnRepaintImage.Length-15));
+									s2.Load(MyBtn.entry.OnRepaintImage.Substring(15, MyBtn.entry.OnRepaintImage.Length-16));
 									s2.ScanDelimiter();
 									if(!s2.ScanInteger(ref ilist)) ok=false;
 									if(!s2.ScanToken(";")) ok=false;
@@ -783,10 +783,10 @@ namespace WELDEREN
 									// parse list and entry
 									WELDEREN.Scanner s2;
 									s2=new WELDEREN.Scanner();
-									// "L_FAVOURITEIMG(list;entry)" is parsed by skipping 14
+									// "L_FAVOURITEIMG(list;entry)" is parsed by skipping 15
 									// characters, which covers the prefix and the opening
 									// parenthesis, and dropping the closing parenthesis.
-									s2.Load(MyBtn.entry.ImageChange.Substring(14, MyBtn.entry.ImageChange.Length-15));
+									s2.Load(MyBtn.entry.ImageChange.Substring(15, MyBtn.entry.ImageChange.Length-16));
 									s2.ScanDelimiter();
 									if(!s2.ScanInteger(ref ilist)) ok=false;
 									if(!s2.ScanToken(";")) ok=false;

@@ -937,6 +937,8 @@ namespace WELDEREN
 						MyForm.Controls.Add(ib);
 						break;
 					}
+					ib.MouseMove +=new MouseEventHandler(MyForm.Scene_MouseMove);
+					ib.KeyDown +=new KeyEventHandler(MyForm.Scene_KeyDown);
 				}
 				// A control already on the form whose Connect names this cell is stretched to this
 				// cell's right and bottom edges, so one field can span several cells.

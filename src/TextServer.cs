@@ -407,7 +407,7 @@ namespace WELDEREN
             //=================================================================================================
             if (ARequest == "TIME:GET")
             {
-                return "TIME:GET:\"" + DateTime.Now.ToString("hh:mm:ss") + "\"";
+                return "TIME:GET:\"" + DateTime.Now.ToString("HH:mm:ss") + "\"";
             }
             //=================================================================================================
             // Timeprogram Server
@@ -608,7 +608,7 @@ namespace WELDEREN
                     String s2 = "0x" + r.ToString("X");
                     return Header + "GDIS:" + s1 + "," + s2 + "\r"; 
                 }
-                return Header + "ERR:" + Line1;
+                return Header + "ERR:" + Line1 + "\r";
             }
             int n = System.Convert.ToInt32(Source);
             if (n >= 1 && n <= 16)
@@ -724,9 +724,9 @@ namespace WELDEREN
                     return Header + "GAVGGASR:" + s + "\r";
                 }
                 if (Cmd == "GET SENSOR STATUS" || Cmd == "GSENSSTAT") return Header + "GSENSSTAT:0,0,0,0x00,0x00,0x00" + "\r";
-                return Header + "ERR:" + Line1;
+                return Header + "ERR:" + Line1 + "\r";
             }
-            return Header + "ERR:" + Line1;
+            return Header + "ERR:" + Line1 + "\r";
         }
 
         public void Log(string ALine)

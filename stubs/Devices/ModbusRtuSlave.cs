@@ -1,6 +1,7 @@
-// Stands for a Modbus RTU slave on a serial line: it answers read holding registers (3), write
-// single register (6) and write multiple registers (16) for its unit address from its register
-// table (indexed by the zero-based address of the frames), frames checked by their CRC16. It also
+// Stands for a Modbus RTU slave on a serial line: it answers read coils (1), force single coil (5),
+// read holding registers (3), write single register (6) and write multiple registers (16) for its
+// unit address from its coil and register tables (indexed by the zero-based address of the
+// frames), frames checked by their CRC16. It also
 // takes the 14-byte "SG" clock frame of a SIGRAPH station (XOR check over bytes 2 to 12) for its
 // station number and sets its clock from it.
 using System;
@@ -12,6 +13,7 @@ namespace WELDEREN.Stubs
     {
         public int Unit;
         public int[] Registers = new int[65536];
+        public bool[] Coils = new bool[65536];
         public DateTime Clock;
 
         private List<byte> f = new List<byte>();
@@ -64,7 +66,20 @@ namespace WELDEREN.Stubs
         {
             int reg = m[2] << 8 | m[3], n = m[4] << 8 | m[5];
             byte[] a;
-            if (m[1] == 3)
+            if (m[1] == 1)
+            {
+                a = new byte[5 + (n + 7) / 8];
+                a[2] = (byte)((n + 7) / 8);
+                for (int i = 0; i < n; i++)
+                    if (Coils[(reg + i) & 0xffff]) a[3 + i / 8] |= (byte)(1 << (i % 8));
+            }
+            else if (m[1] == 5)
+            {
+                Coils[reg] = n == 0xff00;
+                a = new byte[8];
+                Array.Copy(m, a, 6);
+            }
+            else if (m[1] == 3)
             {
                 a = new byte[5 + 2 * n];
                 a[2] = (byte)(2 * n);

@@ -98,8 +98,8 @@ namespace WELDEREN.Tests
             }
         }
 
-        /// <summary>Sends a key to the scene that is shown, as the keyboard does.</summary>
-        public static void Key(Form f, Keys k)
+        /// <summary>Sends a key to the scene that is shown, or to its element that has the focus, as the keyboard does.</summary>
+        public static void Key(Control f, Keys k)
         {
             typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, new object[] { new KeyEventArgs(k) });
         }

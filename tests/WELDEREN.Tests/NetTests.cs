@@ -141,10 +141,13 @@ namespace WELDEREN.Tests
         public void TextServer_DoGotoPageDefsAndUnknownCommand()
         {
             int port = AppRun.FreePort();
-            string[] a = new string[5];
-            string err = null;
+            string[] a = new string[6];
+            string err = null, hour = null;
             Thread t = Client(port, c =>
             {
+                hour = DateTime.Now.ToString("HH");
+                a[5] = Ask(c, "TIME:GET\0", "\0");
+                hour += DateTime.Now.ToString("HH");
                 a[0] = Ask(c, "ALMERIA:DO:~1+2\0", "\0");
                 a[1] = Ask(c, "ALMERIA:SETTEXTDEFNETVAL:\"hello\"\0", "\0");
                 a[2] = Ask(c, "ALMERIA:GETTEXTDEFNETVAL\0", "\0");
@@ -154,23 +157,25 @@ namespace WELDEREN.Tests
             bool two = false;
             Assert.Null(Run("TEXTTCP(" + port + ",0)", "", s => (two |= s.MySceneName == "TWO") && !t.IsAlive));
             Assert.Null(err);
-            Assert.Equal(new[] { "3\0", "ALMERIA:SETTEXTDEFNETVAL:\"hello\"\0", "ALMERIA:GETTEXTDEFNETVAL:\"hello\"\0", "ERR\0", "OK\0" }, a);
+            Assert.Contains(a[5].Substring(10, 2), hour);
+            Assert.Equal(new[] { "3\0", "ALMERIA:SETTEXTDEFNETVAL:\"hello\"\0", "ALMERIA:GETTEXTDEFNETVAL:\"hello\"\0", "ERR\0", "OK\0" }, a.Take(5));
         }
 
         [Fact]
         public void TextServer_LineProtocol_KeepsTheWholeArgument()
         {
             int port = AppRun.FreePort();
-            string[] a = new string[2];
+            string[] a = new string[3];
             string err = null;
             Thread t = Client(port, c =>
             {
                 a[0] = Ask(c, "#255,SETBOXNAME:ABC\r", "\r");
                 a[1] = Ask(c, "#255,BOXNAME\r", "\r");
+                a[2] = Ask(c, "#255,NOSUCH\r", "\r");
             }, e => err = e);
             Assert.Null(Run("TEXTTCP(" + port + ",10)", "", s => !t.IsAlive));
             Assert.Null(err);
-            Assert.Equal(new[] { "#255,OK\r", "#255,BOXNAME:ABC\r" }, a);
+            Assert.Equal(new[] { "#255,OK\r", "#255,BOXNAME:ABC\r", "#255,ERR:NOSUCH\r" }, a);
         }
 
         [Fact]
@@ -242,9 +247,11 @@ namespace WELDEREN.Tests
         static extern int unshare(int flags);
 
         /// <summary>UDPSEND sends to the broadcast address: the program runs on a thread of a network
-        /// namespace of its own (only lo, with a default route), so nothing leaves this machine.</summary>
+        /// namespace of its own (only lo, with a default route), so nothing leaves this machine. While
+        /// nothing is sent, ONWHILE's UDPRECEIVE answers at once: the scene goes on counting and the
+        /// text server answers.</summary>
         [Fact]
-        public void Udp_SentBroadcastIsReceived_InsideANetworkNamespace()
+        public void Udp_SentBroadcastIsReceived_InsideANetworkNamespace_NothingWaitingBlocksNothing()
         {
             string err = null;
             Thread ns = new Thread(() =>
@@ -253,7 +260,18 @@ namespace WELDEREN.Tests
                 Process ip = Process.Start(new ProcessStartInfo("sh", "-c \"ip link set lo up && ip route add default dev lo\"") { UseShellExecute = false });
                 ip.WaitForExit();
                 if (ip.ExitCode != 0) { err = "ip failed"; return; }
-                err = Run("UDP_SOCKET(" + AppRun.FreePort() + ")", " ONENTER(UDPSEND(\"hi\"),S(G!T!V1)=UDPRECEIVE())\n" + Entry("G!T!V1"), s => Shows(s, "hi\0"));
+                int port = AppRun.FreePort();
+                string said = null;
+                Thread t = null;
+                err = Run("UDP_SOCKET(" + AppRun.FreePort() + ")\nTEXTTCP(" + port + ",0)", " ONWHILE(S(G!A!V2)=G!A!V2+1,S(G!T!V1)=G!T!V1+UDPRECEIVE())\n" + Entry("G!T!V1"), s =>
+                {
+                    double v = 0; string x = "";
+                    Expression e = new Expression(s.MyGlobal, null);
+                    e.EvalExpression(0, "G!A!V2", ref v, ref x);
+                    if (t == null && v > 5) t = Client(port, c => said = Ask(c, "ALMERIA:DO:G!T!V1+\"x\"\0", "\0"), m => said = m);
+                    if (said == "\"x\"\0") { said = null; e.EvalExpression(0, "UDPSEND(\"hi\")", ref v, ref x); }
+                    return Shows(s, "hi\0");
+                });
             });
             ns.Start();
             ns.Join();

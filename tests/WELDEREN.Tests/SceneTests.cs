@@ -92,7 +92,7 @@ namespace WELDEREN.Tests
         }
 
         [Fact]
-        public void Job8_ClickDragStepAndEscape()
+        public void Job8_ClickDragStepsAndEscape_KeysReachAMenuSceneAfterAClick()
         {
             string d = AppRun.Dir("ALMERIA_SCENES.VIS",
                 Scene("MAIN", "LINKBACK(\"TWO\")\n" +
@@ -100,7 +100,7 @@ namespace WELDEREN.Tests
                     Entry("SLIDERBUTTON", "10,120,200,40", "CAPTION(\"slide\")\nSETVALUE(S(G!A!V2)=ME!A!VALUE)") +
                     Entry("RADIOBUTTON", "10,180,100,40", "CAPTION(\"step\")\nINCDEC(3)\nEXPRESSION(G!A!V3)\nSETVALUE(S(G!A!V3)=ME!A!VALUE)") +
                     Entry("INVISIBLE", "10,240,100,40", "CAPTION(\"inv\")\nSETVALUE(S(G!A!V4)=G!A!V4+1)")) +
-                Scene("TWO", "CAPTION(\"two\")"));
+                Scene("TWO", "LINKBACK(\"MAIN\")\n" + Entry("PUSHBUTTON", "0,0,0,0", "CAPTION(\"menu\")"), "MENU.2"));
             string log = "";
             AppRun r = AppRun.Start(new[] { "PATH:" + d }, (a, step) =>
             {
@@ -115,13 +115,24 @@ namespace WELDEREN.Tests
                     Mouse(sl, "MouseUp", 151, 20);
                     Click(Btn(s, "step"), 90, 20);
                     Click(Btn(s, "inv"));
+                }
+                if (step == 5) Click(Btn(s, "step"), 90, 20);
+                if (step == 7)
+                {
+                    Click(Btn(s, "step"), 10, 20);
                     log = G(s, "G!A!V1") + " " + Math.Round(G(s, "G!A!V2")) + " " + G(s, "G!A!V3") + " " + G(s, "G!A!V4");
                     AppRun.Key(s, Keys.Escape);
                 }
-                if (step > 3 && s.MySceneName == "TWO") { log += " TWO"; s.Close(); }
-            }, 15000);
+                if (step > 7 && s.MySceneName == "TWO" && !log.EndsWith("TWO"))
+                {
+                    log += " TWO";
+                    Click(Btn(s, "menu"));
+                    AppRun.Key(Btn(s, "menu"), Keys.Escape);
+                }
+                if (log.EndsWith("TWO") && s.MySceneName == "MAIN") { log += " MAIN"; s.Close(); }
+            }, 20000);
             Assert.Null(r.Error);
-            Assert.Equal("5 76 3 1 TWO", log);
+            Assert.Equal("5 76 3 1 TWO MAIN", log);
         }
 
         [Fact]
@@ -282,13 +293,15 @@ namespace WELDEREN.Tests
         }
 
         [Fact]
-        public void Job14_ListElementShowsEntriesRowClickSelectsAndRunsCommand_LImgShowsImage()
+        public void Job14_ListElementShowsEntriesRowClickSelectsAndRunsCommand_LImgShowsImage_ParamAIsTheEntrysAndSaved()
         {
             string d = AppRun.Dir("ALMERIA_SCENES.VIS", "LIST(\"NAMES.LST\",1)\n" + Scene("MAIN", "LINKBACK(\"RESIEXITAPP\")\n" +
                 Entry("LIST", "10,60,200,100", "ALIGN(LIST)\nCAPTION(LIST(0;\"NAME\";0)+\";\"+LIST(0;\"NAME\";1))\n" +
                     "SETVALUE(S(G!A!V1)=ME!A!VALUE,LISTDO(0;\"COMMAND\";ME!A!VALUE;5))") +
-                Entry("TEXT", "10,200,50,50", "CAPTION(\"pic\")\nIMAGECHANGE(L_IMG(0;1))")),
-                "NAMES.LST", "NAME=Alpha\nPRIORITY=1\nNAME=Bravo\nVISIBLE=NO\nPRIORITY=2\nNAME=Charlie\nIMAGE=c.bmp\nCMD=@S(G!A!V2)=ME!A!VALUE*2\nPRIORITY=3\n");
+                Entry("TEXT", "10,200,50,50", "CAPTION(\"pic\")\nIMAGECHANGE(L_IMG(0;1))") +
+                Entry("TEXT", "70,200,50,50", "CAPTION(\"fav\")\nIMAGECHANGE(L_FAVOURITEIMG(0;0))")),
+                "NAMES.LST", "NAME=Alpha\nPARAMA=@G!A!V1*3\nPRIORITY=1\nNAME=Bravo\nVISIBLE=NO\nPRIORITY=2\nNAME=Charlie\nIMAGE=c.bmp\n" +
+                "CMD=@S(G!A!V2)=ME!A!VALUE*2\nPARAMA=7\nFAVOURITE=YES\nPRIORITY=3\n");
             Picture(d, "c.bmp", 7, 5);
             string log = null;
             AppRun r = AppRun.Start(new[] { "PATH:" + d }, (a, step) =>
@@ -298,12 +311,14 @@ namespace WELDEREN.Tests
                 ImageButton l = s.Controls.OfType<ImageButton>().First(b => b.entry.Typ == NewEntryTypes.ET_LIST);
                 int y = l.BorderY + (int)(l.ListHeigth * 1.5);
                 Click(l, 10, y);
-                ImageButton p = Btn(s, "pic");
-                log = l.Text + " " + l.DblValue + " " + G(s, "G!A!V1") + " " + G(s, "G!A!V2") + " " + (p.Image == null ? "none" : p.Image.Width + "x" + p.Image.Height);
+                log = l.Text + " " + l.DblValue + " " + G(s, "G!A!V1") + " " + G(s, "G!A!V2") + " " + G(s, "LIST(0;\"PARAMA\";1)");
+                foreach (ImageButton p in new[] { Btn(s, "pic"), Btn(s, "fav") }) log += " " + (p.Image == null ? "none" : p.Image.Width + "x" + p.Image.Height);
+                G(s, "LISTDO(0;\"SAVE\")");
                 AppRun.Key(s, Keys.Escape);
             }, 15000);
             Assert.Null(r.Error);
-            Assert.Equal("Alpha;Charlie 1 1 10 7x5", log);
+            Assert.Equal("Alpha;Charlie 1 1 10 7 7x5 7x5", log);
+            Assert.Contains("PARAMA=@G!A!V1*3\n", File.ReadAllText(d + "NAMES.LST").Replace("\r", ""));
         }
 
         [Fact]

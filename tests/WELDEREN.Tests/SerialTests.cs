@@ -34,6 +34,11 @@ namespace WELDEREN.Tests
             return s.Controls.OfType<ImageButton>().Any(b => b.Text == text);
         }
 
+        static int Count(Scene s, string text)
+        {
+            return s.Controls.OfType<ImageButton>().Count(b => b.Text == text);
+        }
+
         /// <summary>Evaluates an expression as the scene's own lines do.</summary>
         static string Eval(Scene s, string expr)
         {
@@ -44,24 +49,29 @@ namespace WELDEREN.Tests
         }
 
         [Fact]
-        public void ModbusRtu_ShowsAndWritesTheSlavesRegister_SetsTheSigraphClock()
+        public void ModbusRtu_ShowsAndWritesTheSlavesRegisterAndCoil_SetsTheSigraphClock()
         {
             using (ModbusRtuSlave d = new ModbusRtuSlave(1))
             {
                 d.Registers[9] = 4711;
-                bool shown = false;
-                AppRun r = Run("MODBUSRTU_MASTER(\"" + d.PortName + "\",19200,0,0,0)", Entry("MODBUSRTU(0;\"u16\";1;10)"), (s, n) =>
+                d.Coils[4] = true;
+                bool shown = false, coils = false;
+                AppRun r = Run("MODBUSRTU_MASTER(\"" + d.PortName + "\",19200,0,0,0)",
+                    Entry("MODBUSRTU(0;\"u16\";1;10)") + Entry("MODBUSRTU(0;\"c\";1;5)") + Entry("MODBUSRTU(0;\"c\";1;6)"), (s, n) =>
                 {
-                    if (!shown && (shown = Shows(s, "4711")))
+                    if (!shown && (shown = Shows(s, "4711") && Count(s, "1") == 1 && Count(s, "0") == 1))
                     {
                         Eval(s, "MODBUSRTU(0;\"u16\";1;10;123)");
+                        Eval(s, "MODBUSRTU(0;\"c\";1;6;1)");
                         Eval(s, "SIGRAPHCLOCK(0;1)");
                     }
-                    return d.Registers[9] == 123 && d.Clock != default(DateTime);
+                    return d.Registers[9] == 123 && d.Clock != default(DateTime) && (coils |= shown && d.Coils[5] && Count(s, "1") == 2);
                 });
                 Assert.Null(r.Error);
                 Assert.True(r.Ended);
                 Assert.True(shown);
+                Assert.True(coils);
+                Assert.True(d.Has("FC5 5 65280"));
                 Assert.Equal(123, d.Registers[9]);
                 Assert.InRange((DateTime.Now - d.Clock).TotalSeconds, 0, 60);
             }

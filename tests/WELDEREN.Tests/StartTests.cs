@@ -76,12 +76,13 @@ namespace WELDEREN.Tests
         }
 
         [Fact]
-        public void CmdConsts_ListsTheHits()
+        public void CmdConsts_ListsTheHits_PastALineThatEndsInAName()
         {
-            AppRun r = AppRun.Start(new[] { "CMD:CONSTS", "PATH:" + AppRun.Example });
+            string dir = AppRun.Dir("ALMERIA_SCENES.VIS", "// the title is C!T!TITLE\nSCENE_START(\"MAIN\")\nCAPTION(C!T!NEXT)\nSCENE_END\n");
+            AppRun r = AppRun.Start(new[] { "CMD:CONSTS", "PATH:" + dir });
             Assert.True(r.Ended);
-            Assert.Contains("ALMERIA_SCENES.VIS(", r.Output);
-            Assert.Contains("C!T!TITLE", r.Output);
+            Assert.Contains("ALMERIA_SCENES.VIS(1)# C!T!TITLE", r.Output);
+            Assert.Contains("ALMERIA_SCENES.VIS(3)# C!T!NEXT", r.Output);
         }
 
         [Fact]
