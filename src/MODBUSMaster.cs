@@ -642,10 +642,18 @@ namespace WELDEREN
 
         private void SendPresetSingleRegisterU16(int BusNr, int Register, int Value)
         {
+            SendRequest(BusNr, 6, Register, Value);
+        }
+
+        // Read coils (1), read holding registers (3), force single coil (5) and preset single
+        // register (6) share one frame: the zero-based address and the count or value after the
+        // function code.
+        private void SendRequest(int BusNr, int Function, int Register, int Value)
+        {
             byte[] _tmp = new byte[8];
 
             _tmp[0] = ((byte)(BusNr));
-            _tmp[1] = 6;
+            _tmp[1] = ((byte)(Function));
             // The register address and value are big-endian in the frame.
             _tmp[2] = ((byte)((Register >> 8) & 255));
             _tmp[3] = ((byte)((Register & 255)));
@@ -661,42 +669,10 @@ namespace WELDEREN
             _tmp = null;
         }
 
-        // Read coils (1) and force single coil (5) are framed like the register requests: the
-        // zero-based coil address and the count or value big-endian, the CRC low byte first.
-        private void SendCoilRequest(int Busnr, int Function, int Coil, int Value)
-        {
-            byte[] _tmp = new byte[8];
-
-            _tmp[0] = ((byte)(Busnr));
-            _tmp[1] = ((byte)(Function));
-            _tmp[2] = ((byte)((Coil >> 8) & 255));
-            _tmp[3] = ((byte)((Coil & 255)));
-            _tmp[4] = ((byte)((Value >> 8) & 255));
-            _tmp[5] = ((byte)(Value & 255));
-            int crc = CRC16(6, _tmp);
-            _tmp[6] = ((byte)((crc & 255)));
-            _tmp[7] = ((byte)((crc >> 8) & 255));
-            MyPort.Send(_tmp);
-            RXState = 0;
-        }
-
         private void SendReadHoldingRegister(int Busnr, int Register, int Anzahl)
         {
-            byte[] _tmp = new byte[8];
-
-            _tmp[0] = ((byte)(Busnr));
-            _tmp[1] = 3;
-            _tmp[2] = ((byte)((Register >> 8) & 255));
-            _tmp[3] = ((byte)((Register & 255)));
-            _tmp[4] = ((byte)((Anzahl >> 8) & 255));
-            _tmp[5] = ((byte)(Anzahl & 255));
-            int crc = CRC16(6, _tmp);
-            _tmp[6] = ((byte)((crc & 255)));
-            _tmp[7] = ((byte)((crc >> 8) & 255));
-            MyPort.Send(_tmp);
-            RXState = 0;
+            SendRequest(Busnr, 3, Register, Anzahl);
             Console.WriteLine("SRH:{0}:{1}:{2}", Busnr, Register, Anzahl);
-            _tmp = null;
         }
 
         private void SendWriteMultipleRegister(int Busnr, int Register, int Count)
@@ -981,7 +957,7 @@ namespace WELDEREN
                                     break;
                                 case RTUMODBUS_Requests.FORCE_SINGLE_COIL:
                                 case RTUMODBUS_Requests.READ_MULTIPLE_COILS:
-                                    SendCoilRequest(MBAdr, (int)MBType, MBReg, MBValue);
+                                    SendRequest(MBAdr, (int)MBType, MBReg, MBValue);
                                     RTUAlive = (1000 / MySpeed);
                                     S = 20;
                                     break;
