@@ -138,7 +138,7 @@ namespace WELDEREN
 
                                             Byte[] b = DoEncoding(cmd.Command);
                                             MyPort.Send(b);
-                                            timeout = cmd.Timeout / MySpeed;
+                                            timeout = cmd.Timeout > 0 ? Math.Max(1, cmd.Timeout / MySpeed) : 0;
                                             ComError = false;
                                             DoSend = true;
                                             NoTimeout = true;
