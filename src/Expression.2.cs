@@ -1475,8 +1475,8 @@ namespace WELDEREN
 
 		/// <summary>
 		/// Serialises every evaluation on the shared ExprMut because the scanner, LinkTo, DoAbbr,
-		/// DoMinimize and MySession are instance state. The mutex is released only on the normal
-		/// path, so an exception inside evaluation leaves it held.
+		/// DoMinimize and MySession are instance state. The mutex is released on every path,
+		/// including when an exception is thrown inside evaluation.
 		/// </summary>
 		public bool EvalExpression( int ASession , string AExpr , ref double AValue , ref string AText )
 		{
@@ -1486,6 +1486,8 @@ namespace WELDEREN
 
 
 			MyGlobal.ExprMut.WaitOne() ;
+			try
+			{
 
 
 			// Initialisierungen ...
@@ -1525,9 +1527,9 @@ namespace WELDEREN
 				{
 					// An EVERY(n) expression runs only when the current wall-clock second is a
 					// multiple of n, e.g. EVERY(5) fires at seconds 0, 5, 10 and so on. An
-					// interval of 0 throws DivideByZeroException here. If "EVERY(" is not followed
+					// interval of 0 never fires. If "EVERY(" is not followed
 					// by an integer and "),", nothing is evaluated and the result stays false.
-					if ( DateTime.Now.Second % AIntervall == 0 )
+					if ( AIntervall != 0 && DateTime.Now.Second % AIntervall == 0 )
 					{
 						Result = EvalExprParts( ref AValue , ref AText ) ;
 					}
@@ -1539,7 +1541,11 @@ namespace WELDEREN
 			}
 
 
-			MyGlobal.ExprMut.ReleaseMutex() ;
+			}
+			finally
+			{
+				MyGlobal.ExprMut.ReleaseMutex() ;
+			}
 
 			return Result ;
 		}
@@ -1637,7 +1643,7 @@ namespace WELDEREN
 
 					if ( AIntervallFound )
 					{
-						if ( DateTime.Now.Second % AIntervall == 0 )
+						if ( AIntervall != 0 && DateTime.Now.Second % AIntervall == 0 )
 						{
 							if ( ! EvalExprParts( ref AValue , ref AText ) )
 							{
