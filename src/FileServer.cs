@@ -292,7 +292,7 @@ namespace WELDEREN
 								{
 									if (MyLine!="DD.MM.YYYY;HH;TIMESTAMP;T[C];SCHWANKUNG[+/-C]")
 									{
-										bComError=false;
+										bComError=true;
 										break;
 									}
 									else
@@ -374,12 +374,12 @@ namespace WELDEREN
 									// plays no part here.
 									TimeSpan ts=dt-DateTime.Parse(DateTime.Now.Day.ToString()+"."+DateTime.Now.Month.ToString()+"."+DateTime.Now.Year.ToString(),ci);
 									
-									if (ts.Days>=0)
+									if (ts.Days>=0 && ts.Days<3)
 									{
 										// Row index is whole days from today times 24 plus the
 										// hour, so today 14:00 lands at row 14 and tomorrow 03:00
 										// at row 27. Rows from earlier days (ts.Days below zero)
-										// are skipped.
+										// and from three or more days ahead are skipped.
 										ZAMGData[(int)(ts.Days*24)+Hour,0]=Temp;
 										ZAMGData[(int)(ts.Days*24)+Hour,1]=Delta;
 									}
@@ -693,7 +693,7 @@ namespace WELDEREN
 										}
 										
 										
-										MyScanner.Load(Lines[l+8]);
+										MyScanner.Load(Lines[l+14]);
 										
 										if (MyScanner.FindToken("<div class=\"i\">") && MyScanner.ScanFloatWithCommas(ref ANIEDERSCHLAG))
 										{
