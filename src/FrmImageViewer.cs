@@ -143,7 +143,7 @@ namespace WELDEREN
 
 			ibBMP.Parent = this;
 			ibBMP.Size = new Size(MyGlobal.Cfg.X, MyGlobal.Cfg.Y);
-			ibBMP.Location = new Point(MyGlobal.Cfg.OX, MyGlobal.Cfg.OY);
+			ibBMP.Location = new Point(0, 0);
 			ibBMP.SizeMode = PictureBoxSizeMode.StretchImage;
 			ibBMP.Click += new System.EventHandler(this.FImageViewer_Click);
 			this.Controls.Add(ibBMP);
