@@ -183,7 +183,7 @@ namespace WELDEREN
 						MyDEF.Name = MyValues[0];
 						MyDEF.DblValue = 0.0;
 
-						if (MyValues[1][0] == '"') // esta comillad, lo trato como texto
+						if (MyValues[1].Length > 0 && MyValues[1][0] == '"') // esta comillad, lo trato como texto
 						{
 							if (MyValues[1].EndsWith("\"") && MyValues[1].Length > 1)
 								MyDEF.TxtValue = MyValues[1].Substring(1, MyValues[1].Length - 2);
@@ -193,7 +193,7 @@ namespace WELDEREN
 								while (!MyDEFsStream.EndOfStream)
 								{
 									MyReadLine = MyDEFsStream.ReadLine();
-									if (!MyDEFsStream.EndOfStream)
+									if (MyReadLine != null)
 									{
 										if (MyReadLine.EndsWith("\"")) // cierro string de muchas lineas
 										{
@@ -201,8 +201,8 @@ namespace WELDEREN
 											break; // salida del while
 										}
 										else
-											if (MyReadLine.Length > 1)
-												MyDEF.TxtValue += "\n" + MyReadLine.Substring(0, MyReadLine.Length - 1); // sumo siguiente sin su último carácter
+											if (MyReadLine.Length > 0)
+												MyDEF.TxtValue += "\n" + MyReadLine; // sumo siguiente línea completa
 											else
 												MyDEF.TxtValue += "\n";
 
