@@ -236,7 +236,7 @@ namespace WELDEREN
             {
                 builder.Append("&srwhat=" + System.Web.HttpUtility.UrlEncode("title"));
             }
-            builder.Append("&limit=" + System.Web.HttpUtility.UrlEncode("500"));
+            builder.Append("&srlimit=" + System.Web.HttpUtility.UrlEncode("500"));
 
             byte[] data = Encoding.UTF8.GetBytes(builder.ToString());
             req.ContentLength = data.Length;
