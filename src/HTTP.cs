@@ -96,6 +96,7 @@ namespace WELDEREN
             
 
             DateTime TimeWait = DateTime.Now;
+            while (Running)
             try
             {
                 while (Running)
@@ -139,7 +140,7 @@ namespace WELDEREN
                         {
                             // A pause entry sets TimeWait, and later entries stay queued until
                             // that time has passed.
-                            if (DateTime.Now > TimeWait)
+                            if (DateTime.Now > TimeWait) lock (MyCmds)
                             {
                                 MyCmd = (HTTP_Commands)MyCmds[0];
                                 MyCmds.RemoveAt(0);
@@ -229,7 +230,8 @@ namespace WELDEREN
                     }
                 }
             }
-            catch { }
+            catch (ThreadAbortException) { return; }
+            catch { s = 10000; }
         }
 
         protected volatile bool running;
@@ -306,14 +308,20 @@ namespace WELDEREN
         {
             // MyCmd is a struct-style value added by copy, so the same field can be reused for
             // every entry; a pause entry's Sekunden carries over into later command entries.
+            lock (MyCmds)
+            {
             this.MyCmd.Command = ACommand;
             MyCmds.Add(MyCmd);
+            }
         }
         public void AddPause(int Sekunden)
         {
+            lock (MyCmds)
+            {
             this.MyCmd.Command = "<ALMERIA_PAUSE>";
             this.MyCmd.Sekunden = Sekunden;
             MyCmds.Add(MyCmd);
+            }
         }
 
     }
