@@ -209,9 +209,9 @@ namespace WELDEREN
                                     // The reply wait is counted in loop passes, so the time in
                                     // milliseconds is divided by the sleep per pass. At a speed of
                                     // 100 this gives 1 pass here, 50 passes for setup and 100 for
-                                    // clearing. If the speed is above 100, integer division makes
-                                    // this 0, and no countdown runs for a write.
-                                    took = 100/MySpeed;
+                                    // clearing. If the speed is above 100, integer division would
+                                    // make this 0, so at least 1 pass is counted for a write.
+                                    took = Math.Max(1, 100/MySpeed);
                                     ComError    = false;
                                     DoSend = true;
 
