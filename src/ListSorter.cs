@@ -9,7 +9,7 @@ namespace WELDEREN {
 		/// Orders list entries ascending by SortName, with nulls placed last.
 		/// </summary>
 		int IComparer.Compare(object x, object y) {
-        	if (x == null) return 1;
+        	if (x == null) return y == null ? 0 : 1;
         	if (y == null) return -1;
  
         	ListEntry U = (ListEntry)y;
