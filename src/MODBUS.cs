@@ -334,7 +334,7 @@ DateTime NextCyclicRead = DateTime.Now;
                                                  }
                                                  else
                                                  {
-                                                    val = Int16.Parse( str );
+                                                    val = str.StartsWith("-") ? Int16.Parse( str ) : (int)UInt16.Parse( str );
                                                  }
                                               }
                                               catch
@@ -558,7 +558,7 @@ DateTime NextCyclicRead = DateTime.Now;
                            }
                            if( RXTX[0] != RX[0] || RXTX[1] != RX[1] ){ s = 40; break; }
                            if( RXTX[2] != RX[2] || RXTX[3] != RX[3] ){ s = 40; break; }
-                           if( RXTX[4] != RX[4] || RXTX[5] != RX[5] ){ s = 40; break; }
+                           if( RX[4] != 0 || RX[5] != 6 ){ s = 40; break; }
                            if( RX[6] != RXTX[6] ){ s = 40; break; }
                            if( RX[7] != RXTX[7] ){ s = 40; break; }
                            if( RXTX[8] != RX[8] || RXTX[9] != RX[9] ){ s = 40; break; }
@@ -1003,7 +1003,7 @@ public void MODBUS_WriteHoldingRegDWord( int Index, long Value )
 {
 
    Index--;
-   if( Index < MODBUS_MAX_HOLDING_REGISTERS )
+   if( Index + 1 < MODBUS_MAX_HOLDING_REGISTERS )
    {
       MODBUS_HOLDING_REGISTER[ Index ] = (int)((Value)&0xFFFF);
       MODBUS_HOLDING_REGISTER[ Index + 1 ] = (int)((Value>>16)&0xFFFF);
@@ -1015,7 +1015,7 @@ public void MODBUS_WriteHoldingRegInversDWord( int Index, long Value )
 {
 
    Index--;
-   if( Index < MODBUS_MAX_HOLDING_REGISTERS )
+   if( Index + 1 < MODBUS_MAX_HOLDING_REGISTERS )
    {
       MODBUS_HOLDING_REGISTER[ Index + 1 ] = (int)((Value)&0xFFFF);
       MODBUS_HOLDING_REGISTER[ Index ] = (int)((Value>>16)&0xFFFF);
@@ -1153,7 +1153,7 @@ public void OptimizeList( int MaxRegs, int GapSize )
                           // SetOptimization is called.
                           if( ((MyOptList[j].Count+MyOptList[j].Register)-MyOptList[i].Register) < MaxRegs )
                           {
-                             MyOptList[i].Count = (MyOptList[j].Count+MyOptList[j].Register)-MyOptList[i].Register;
+                             MyOptList[i].Count = Math.Max( MyOptList[i].Count, (MyOptList[j].Count+MyOptList[j].Register)-MyOptList[i].Register );
                              MyOptList[j].Type = "none";
                           }
                        }
