@@ -1233,7 +1233,7 @@ namespace WELDEREN
                             // RTUAlive counts passes through state 20 and is reloaded to 1000 /
                             // MySpeed on every send, so a response has roughly one second of poll
                             // cycles. For example, MySpeed 100 gives 10 passes.
-                            if (--RTUAlive == 0)
+                            if (--RTUAlive <= 0)
                             {
                                 // Each timeout uses up one attempt. Writes are queued with 4
                                 // attempts and list reads with 2. When none are left, the request
@@ -1666,7 +1666,7 @@ namespace WELDEREN
                         // i erweitern um j
                         // j löschen
                         //
-                        MyOptList[i].Count = MyOptList[j].Register + MyOptList[j].Count - MyOptList[i].Register;
+                        MyOptList[i].Count = Math.Max(MyOptList[i].Count, MyOptList[j].Register + MyOptList[j].Count - MyOptList[i].Register);
                         MyOptList[j].Type = "none";
                     }
                 }
