@@ -98,6 +98,8 @@ namespace WELDEREN
             }
             catch
             {
+                Running = false;
+                return;
             }
 
             try
@@ -204,7 +206,14 @@ namespace WELDEREN
                             {
                                 if (iList[i] != null)
                                 {
-                                    iList[i].Shutdown(SocketShutdown.Both);
+                                    try
+                                    {
+                                        iList[i].Shutdown(SocketShutdown.Both);
+                                    }
+                                    catch (System.Exception)
+                                    {
+                                    }
+                                    iList[i].Close();
                                     iList[i] = null;
                                 }
                                 iList[i] = null;
