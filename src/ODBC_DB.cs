@@ -59,8 +59,8 @@ namespace WELDEREN
 			   R=Command.ExecuteReader(CommandBehavior.Default);
 			   R.Read();
 			 }
-			catch (Exception E) { Log("SQL:Execute:"+E.Message+":"+ASQL); }
-		   // Returns true even when the query threw; failures are only passed to Log, which does
+			catch (Exception E) { Log("SQL:Execute:"+E.Message+":"+ASQL); return false; }
+		   // Returns false when the query threw; failures are also passed to Log, which does
 		   // nothing.
 		   return true;
 		  }
@@ -74,7 +74,7 @@ namespace WELDEREN
 			   Command.CommandTimeout=60;
 			   Command.ExecuteNonQuery();
 			 }
-			catch (Exception E) { Log("SQL:Update:"+E.Message+":"+ASQL);}
+			catch (Exception E) { Log("SQL:Update:"+E.Message+":"+ASQL); throw; }
 
 		  }
 		 /// <summary>
