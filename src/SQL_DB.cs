@@ -65,6 +65,7 @@ namespace WELDEREN
             catch(Exception E)
                 {
                 Log("SQL:Execute:"+E.Message+":"+ASQL);
+                return false;
                 }
             return true;
             }
@@ -85,6 +86,7 @@ namespace WELDEREN
             catch(Exception E)
                 {
                 Log("SQL:Update:"+E.Message+":"+ASQL);
+                throw;
                 }
             }
 
