@@ -187,16 +187,13 @@ namespace WELDEREN
       lock (mut)
       {
         P = MyTokens.BinarySearch(X, new TOKENComparer());
-      }
-      if (P >= 0)
-      {
-        lock (mut)
+        if (P >= 0)
         {
           AValue = MyTokens[P].Value;
           AText = MyTokens[P].Text;
         }
       }
-      else
+      if (P < 0)
       {
         UpdateToken(AToken, 0, "<NAT>");
       }
@@ -237,6 +234,7 @@ namespace WELDEREN
           switch (s)
           {
             case 0 : //Create a socket and connect to the other end
+              if (Skt != null) Skt.Close();
               Skt = new System.Net.Sockets.Socket(AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
               Skt.SetSocketOption(System.Net.Sockets.SocketOptionLevel.Socket, System.Net.Sockets.SocketOptionName.DontLinger, 1);
               Skt.SetSocketOption(System.Net.Sockets.SocketOptionLevel.Socket, System.Net.Sockets.SocketOptionName.KeepAlive, 1);
@@ -292,7 +290,7 @@ namespace WELDEREN
                         // Names are joined with "|" while the total stays below MySendLength. With
                         // a limit of 20, "A1|B2" (5 chars) takes a third name only if 5 + 1 + its
                         // length is under 20.
-                        if ((repaddr.Length + 1 + MyTokens[TokenIndex].Name.Length) >= MySendLength) break;
+                        if ((repaddr != "") && ((repaddr.Length + 1 + MyTokens[TokenIndex].Name.Length) >= MySendLength)) break;
 
                         if (repaddr != "") repaddr += "|";
                         repaddr += MyTokens[TokenIndex++].Name;
@@ -416,14 +414,21 @@ namespace WELDEREN
                       {
                           Log("RX1:" + rxmsg);
                           if (MyCheckResults == 1)
+                          {
+                              rxmsg = "";
                               break;
+                          }
 
                           else if (MyCheckResults == 2)
                           {
                               RxCmd.Command = rxmsg;
                               RxCmd.TimeStamp = DateTime.Now;
-                              MyRxCmds.Add(RxCmd);
+                              lock (mut)
+                              {
+                                  MyRxCmds.Add(RxCmd);
+                              }
                               LastRxCmd = RxCmd;
+                              rxmsg = "";
                               continue;
                           }
                           else
@@ -431,6 +436,7 @@ namespace WELDEREN
                               RxCmd.Command = rxmsg;
                               RxCmd.TimeStamp = DateTime.Now;
                               LastRxCmd = RxCmd;
+                              rxmsg = "";
                               continue;
                           }
 
@@ -450,7 +456,10 @@ namespace WELDEREN
                           }
                           Log("RX1:" + rxmsg);
                           if (MyCheckResults == 1)
+                          {
+                              rxmsg = "";
                               break;
+                          }
 
 
 
@@ -458,8 +467,12 @@ namespace WELDEREN
                           {
                               RxCmd.Command = rxmsg;
                               RxCmd.TimeStamp = DateTime.Now;
-                              MyRxCmds.Add(RxCmd);
+                              lock (mut)
+                              {
+                                  MyRxCmds.Add(RxCmd);
+                              }
                               LastRxCmd = RxCmd;
+                              rxmsg = "";
                               continue;
                           }
                           else
@@ -467,6 +480,7 @@ namespace WELDEREN
                               RxCmd.Command = rxmsg;
                               RxCmd.TimeStamp = DateTime.Now;
                               LastRxCmd = RxCmd;
+                              rxmsg = "";
                               continue;
                           }
 
@@ -477,11 +491,14 @@ namespace WELDEREN
                   {
                       rxmsg += System.Text.Encoding.Unicode.GetString(RX, 0, RXLength);
                       // UTF-16 end: both of the last two bytes are zero.
-                      if ((RX[RXLength - 1] == 0) && (RX[RXLength - 2] == 0))
+                      if ((RXLength >= 2) && (RX[RXLength - 1] == 0) && (RX[RXLength - 2] == 0))
                       {
                           Log("Data received:" + rxmsg);
                           if (MyCheckResults == 1)
+                          {
+                              rxmsg = "";
                               break;
+                          }
 
 
 
@@ -489,8 +506,12 @@ namespace WELDEREN
                           {
                               RxCmd.Command = rxmsg;
                               RxCmd.TimeStamp = DateTime.Now;
-                              MyRxCmds.Add(RxCmd);
+                              lock (mut)
+                              {
+                                  MyRxCmds.Add(RxCmd);
+                              }
                               LastRxCmd = RxCmd;
+                              rxmsg = "";
                           continue;
                           }
                           else
@@ -498,6 +519,7 @@ namespace WELDEREN
                               RxCmd.Command = rxmsg;
                               RxCmd.TimeStamp = DateTime.Now;
                               LastRxCmd = RxCmd;
+                              rxmsg = "";
                           continue;
                           }
 
@@ -557,7 +579,7 @@ namespace WELDEREN
                 else
                 {
                     rxmsg += System.Text.Encoding.Unicode.GetString(RX, 0, RXLength);
-                    if ((RX[RXLength - 1] == 0) && (RX[RXLength - 2] == 0))
+                    if ((RXLength >= 2) && (RX[RXLength - 1] == 0) && (RX[RXLength - 2] == 0))
                     {
                         s = 30;
                         continue;
@@ -591,6 +613,9 @@ namespace WELDEREN
                 while (true)
                 {
                   SkipLine = false;
+                  GoodLine = true;
+                  TempSubToken = "";
+                  TempText = "<NAT>";
                   if (MyExpression.ScanToken("OK"))
                   {
                     if (!MyExpression.ScanToken("|")) break;
@@ -656,7 +681,10 @@ namespace WELDEREN
               {
                 RxCmd.Command = rxmsg;
                 RxCmd.TimeStamp = DateTime.Now;
-                MyRxCmds.Add(RxCmd);
+                lock (mut)
+                {
+                  MyRxCmds.Add(RxCmd);
+                }
                 LastRxCmd = RxCmd;
               }
 
@@ -682,6 +710,9 @@ namespace WELDEREN
                 while (true)
                 {
                   SkipLine = false;
+                  GoodLine = true;
+                  TempSubToken = "";
+                  TempText = "<NAT>";
                   if (MyExpression.ScanToken("OK"))
                   {
                     if (!MyExpression.ScanToken("|")) break;
@@ -849,12 +880,12 @@ namespace WELDEREN
       msg.Command = ACommand;
       msg.TimeStamp = DateTime.Now;
 
-      foreach (Text_Tx_Commands X in MyTxCmds)
-      {
-        if (X.Command == ACommand) return;
-      }
       lock (mut)
       {
+        foreach (Text_Tx_Commands X in MyTxCmds)
+        {
+          if (X.Command == ACommand) return;
+        }
         MyTxCmds.Add(msg);
       }
     }
