@@ -1374,16 +1374,15 @@ namespace WELDEREN
                         // Set objects original name
                         Templates t = new Templates(MyGlobal);
                         entry.OriginalName = enOriginalName.Text;
-                        // Both branches assign newname, so the name typed into enName is always
-                        // replaced by whatever CheckName returns for the original name and the
-                        // scene template.
+                        // When CheckName succeeds the name it returns for the original name and
+                        // the scene template is used; otherwise the name typed into enName is kept.
                         if (t.CheckName(entry.OriginalName, ref newname, MyScene.Template))
                         {
                             entry.Name = newname;
                         }
                         else
                         {
-                            entry.Name = newname;
+                            entry.Name = enName.Text;
                         }
 
                         // Update button image
