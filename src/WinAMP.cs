@@ -200,8 +200,11 @@ public class WinAMP
 							// Only one command is taken per tick, and only in state 0. Commands
 							// queued in the meantime wait until the current exchange has reached
 							// state 0 again.
-							MyCmd = (WinAMP_Commands)MyCmds[0] ;
-							MyCmds.RemoveAt(0) ;
+							lock (MyCmds)
+								{
+								MyCmd = (WinAMP_Commands)MyCmds[0] ;
+								MyCmds.RemoveAt(0) ;
+								}
 
 							// An unknown command string matches nothing and is simply dropped.
 							// Type-only commands such as SKIPNEXT also do nothing when MyWINAMP is
@@ -691,7 +694,17 @@ public class WinAMP
 
 						// After every parsed reply the socket is closed and the thread goes back
 						// to state 0, ready for the next command.
-						Skt.Shutdown(SocketShutdown.Both) ;
+						try
+							{
+							Skt.Shutdown(SocketShutdown.Both) ;
+							}
+						catch (ThreadAbortException)
+							{
+							return ;
+							}
+						catch
+							{
+							}
 						Skt.Close() ;
 						s = 0 ;
 
@@ -1104,8 +1117,8 @@ public class WinAMP
 			{
 			string ODT ;
 
-			// The file name is inserted into the URL exactly as given, without any escaping.
-			ODT = MakeCmd("/ALMERIA.HTML?file=" + AFile) ;
+			// The file name is escaped before it is inserted into the URL.
+			ODT = MakeCmd("/ALMERIA.HTML?file=" + Uri.EscapeDataString(AFile)) ;
 			Req = WinAMP_Requests.GT3_PLAYFILE ;
 
 			TX = Encoding.ASCII.GetBytes(ODT) ;
@@ -1318,19 +1331,27 @@ public class WinAMP
 	// Commands:
 	public void AddCommand(string ACommand, string AStrParameter)
 		{
-		// Reuses the MyCmd field as scratch space. The string overload always sends Parameter 0.
-		MyCmd.Command = ACommand ;
-		MyCmd.Parameter = 0.0 ;
-		MyCmd.StrParameter = AStrParameter ;
-		MyCmds.Add(MyCmd) ;
+		// Builds the entry in a local copy. The string overload always sends Parameter 0.
+		WinAMP_Commands C = new WinAMP_Commands() ;
+		C.Command = ACommand ;
+		C.Parameter = 0.0 ;
+		C.StrParameter = AStrParameter ;
+		lock (MyCmds)
+			{
+			MyCmds.Add(C) ;
+			}
 		}
 
 	public void AddCommand(string ACommand, double AParameter)
 		{
-		MyCmd.Command = ACommand ;
-		MyCmd.Parameter = AParameter ;
-		MyCmd.StrParameter = "" ;
-		MyCmds.Add(MyCmd) ;
+		WinAMP_Commands C = new WinAMP_Commands() ;
+		C.Command = ACommand ;
+		C.Parameter = AParameter ;
+		C.StrParameter = "" ;
+		lock (MyCmds)
+			{
+			MyCmds.Add(C) ;
+			}
 		}
 
 	public void AddCommand(string ACommand)
