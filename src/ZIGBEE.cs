@@ -751,6 +751,7 @@ namespace WELDEREN
                     else if (z == ']')
                     {
                         this.RxCommandStr = Encoding.ASCII.GetString(RxCmd, 0, this.RxCount);
+                        this.RxDataStr = "";
                         this.RxCrc ^= ']';
                         this.RxCount = 0;
                         this.zr = 90;
@@ -1386,6 +1387,7 @@ namespace WELDEREN
                                     if (DoCyclicUpdateIndex >= MyZIGBEE_Lights.Count)
                                     {
                                         DoCyclicUpdateIndex = 0;
+                                        UpdateCounter++;
                                     }
                                     this.CyclicLight = MyZIGBEE_Lights[DoCyclicUpdateIndex];
                                     Console.WriteLine("Check lamp {0}", this.CyclicLight.Name);
@@ -1983,6 +1985,7 @@ namespace WELDEREN
                                 if (--this.Pause == 0)
                                 {
                                     Log("ERR:Cannot set DH=0\r");
+                                    this.s = 0;
                                     break;
                                 }
                                 if (this.zaok == true)
@@ -2012,6 +2015,7 @@ namespace WELDEREN
                                 if (--this.Pause == 0)
                                 {
                                     Log("ERR:Cannot set DL=FFFF");
+                                    this.s = 0;
                                     break;
                                 }
                                 if (this.zaok == true)
@@ -2458,7 +2462,7 @@ namespace WELDEREN
             ZIGBEE_Commands t = new ZIGBEE_Commands();
             if (ACommand == "ADDSEARCHID")
             {
-                lock (mut)
+                lock (mut1)
                 {
                     ZIGBEE_Lights Data = new ZIGBEE_Lights();
                     Data = InitZIGBEELights();
@@ -2480,7 +2484,7 @@ namespace WELDEREN
             }
             if (ACommand == "CLEARSEARCHLIST")
             {
-                lock (mut)
+                lock (mut1)
                 {
                     MyZIGBEE_Lights.Clear();
                     LightsModified = true;
