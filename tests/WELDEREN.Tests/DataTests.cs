@@ -54,16 +54,17 @@ namespace WELDEREN.Tests
                 "S(G!A!V1)=ODBC(\"EXEC\";\"SELECT name, state FROM lamps ORDER BY id\")",
                 "S(G!T!V1)=ODBC(\"READ\";0)+\" \"+ODBC(\"READ\";1)", "S(G!A!V2)=ODBC(\"NEXT\")",
                 "S(G!T!V2)=ODBC(\"READ\";0)+\" \"+ODBC(\"READ\";1)", "S(G!A!V3)=ODBC(\"NEXT\")",
-                "S(G!A!V4)=ODBC(\"UPDATE\";\"UPDATE lamps SET state='ON' WHERE name='L2'\")") + Main +
+                "S(G!A!V4)=ODBC(\"UPDATE\";\"UPDATE lamps SET state='ON' WHERE name='L2'\")",
+                "S(G!A!V5)=ODBC(\"EXEC\";\"SELECT nosuch FROM lamps\")", "S(G!A!V6)=ODBC(\"UPDATE\";\"UPDATE nosuch SET a=1\")", "S(G!A!V7)=1") + Main +
                 "    ENTRY_START(\"+\")\n        TYP(TEXT)\n        POS(10,60,200,40)\n        CAPTION(G!T!V1)\n    ENTRY_END\n" +
                 "    ENTRY_START(\"+\")\n        TYP(TEXT)\n        POS(10,110,200,40)\n        CAPTION(G!T!V2)\n    ENTRY_END\nSCENE_END\n");
             string[] shown = null;
             double[] v = null;
-            AppRun r = RunUntilShown(dir, sc => { shown = sc.Controls.OfType<ImageButton>().Select(b => b.Text).ToArray(); v = sc.MyGlobal.GlobalValues.Take(5).ToArray(); });
+            AppRun r = RunUntilShown(dir, sc => { shown = sc.Controls.OfType<ImageButton>().Select(b => b.Text).ToArray(); v = sc.MyGlobal.GlobalValues.Take(8).ToArray(); });
             Assert.Null(r.Error);
             Assert.Contains("L1 OFF", shown);
             Assert.Contains("L2 OFF", shown);
-            Assert.Equal(new double[] { 0, 1, 1, 0, 1 }, v);
+            Assert.Equal(new double[] { 0, 1, 1, 0, 1, 0, 0, 1 }, v);
             using (OdbcConnection c = new OdbcConnection(Pg))
             {
                 c.Open();

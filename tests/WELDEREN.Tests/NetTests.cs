@@ -192,8 +192,8 @@ namespace WELDEREN.Tests
         {
             using (Peer peer = new Peer("textpeer.py"))
             {
-                Assert.Null(Run("TEXTTCP_SERVER(127.0.0.1;" + peer.Port + ";1;1;ASCII)", " ONENTER(TEXTCMD(0;\"TEMP=21.5\"))\n" + Entry("TEXT(0;\"TEMP\")"),
-                    s => Shows(s, "21.50")));
+                Assert.Null(Run("TEXTTCP_SERVER(127.0.0.1;" + peer.Port + ";1;1;ASCII;100)", " ONENTER(TEXTCMD(0;\"NAME=\\\"Anna\\\"\"),TEXTCMD(0;\"TEMP=21.5\"))\n" +
+                    Entry("TEXT(0;\"NAME\")") + Entry("TEXT(0;\"TEMP\")"), s => Shows(s, "Anna") && Shows(s, "21.50")));
                 Assert.Contains("TEMP=21.5\n", peer.Log);
             }
         }
@@ -223,7 +223,7 @@ namespace WELDEREN.Tests
         [Fact]
         public void FileServer_ShowsValuesOfTheZamgAndKapschCsvFiles()
         {
-            string d = AppRun.Dir("zamg.csv", "DD.MM.YYYY;HH;TIMESTAMP;T[C];SCHWANKUNG[+/-C]\n" + DateTime.Now.ToString("dd.MM.yyyy") + ";10;1000;12,5;1,5\n",
+            string d = AppRun.Dir("zamg.csv", "DD.MM.YYYY;HH;TIMESTAMP;T[C];SCHWANKUNG[+/-C]\n" + DateTime.Now.ToString("dd.MM.yyyy") + ";10;1000;12,5;1,5\n" + DateTime.Now.AddDays(3).ToString("dd.MM.yyyy") + ";10;1000;8,0;1,0\n",
                 "pva.csv", "W-1;3;Huber;Fahrer;HU;1;LKW;a;b;c;2;d;8-17;h@x;g@x;0664;0676;0;0;7;#\n");
             Assert.Null(Run("FILE_SERVER(\"ZAMG\";\"" + d + "zamg.csv\";1)\nFILE_SERVER(\"KAPSCH.PVA\";\"" + d + "pva.csv\";1)",
                 Entry("FILE(0;\"ZAMG_0_10_TEMP\")") + Entry("FILE(1;\"PERSON7\")"), s => Shows(s, "12.50") && Shows(s, "Fahrer Huber")));
@@ -234,11 +234,13 @@ namespace WELDEREN.Tests
         {
             string d = AppRun.Dir("heute.html", "<html>\n<div class=\"box vorm\">\n<div class=\"title\">Vormittag</div>\n<div class=\"a\"><img alt=\"sonnig\"/></div>\n" +
                 "<div class=\"b\">17</div>\n<div class=\"c\">9</div>\n<div class=\"d\"></div>\n<div class=\"e\">12 km/h <strong>NW</strong></div>\n" +
-                "<div class=\"f\"></div>\n<div class=\"g\">Niederschlag: 0,5</div>\n<div class=\"h\">Bew&ouml;lkung: 40</div>\n</html>\n");
+                "<div class=\"f\"></div>\n<div class=\"g\">Niederschlag: 0,5</div>\n<div class=\"h\">Bew&ouml;lkung: 40</div>\n<div class=\"detailCard\">\n" +
+                "<div class=\"current\">\n<div class=\"a\">\n\n<div class=\"b\">\n\n<div class=\"s\">\n\n<div class=\"c\">\n<div class=\"d\">\n<div class=\"e\">\n<div class=\"f\">\n" +
+                "<div class=\"g\">\n<div class=\"h\">\n<div class=\"i\">0,3</div>\n</html>\n");
             using (Peer peer = new Peer("webserver.py", d))
             {
                 Assert.Null(Run("FILE_SERVER(\"WWW.WETTER.AT/HEUTE\";\"http://127.0.0.1:" + peer.Port + "/heute.html\";60)",
-                    Entry("FILE(0;\"HEUTE.VORMITTAG.MAXTEMP\")"), s => Shows(s, "17.00")));
+                    Entry("FILE(0;\"HEUTE.VORMITTAG.MAXTEMP\")") + Entry("FILE(0;\"HEUTE.DETAIL.NIEDERSCHLAG\")"), s => Shows(s, "17.00") && Shows(s, "0.30")));
                 Assert.Contains("\"POST /heute.html HTTP/1.1\" 200", peer.Log);
             }
         }

@@ -160,14 +160,14 @@ namespace WELDEREN.Tests
         public void Job10_SceneLogicChangesGlobals()
         {
             string d = AppRun.Dir("ALMERIA_SCENES.VIS",
-                "INIT_START\nCALC(S(G!A!V1)=7)\nINIT_END\nGENERAL_START\nCALC(S(G!A!V2)=G!A!V2+1)\nCALC(EVERY(2),S(G!A!V3)=G!A!V3+1)\nGENERAL_END\n" +
+                "INIT_START\nCALC(S(G!A!V1)=7)\nINIT_END\nGENERAL_START\nCALC(S(G!A!V2)=G!A!V2+1)\nCALC(EVERY(2),S(G!A!V3)=G!A!V3+1)\nCALC(EVERY(0),S(G!A!V7)=1)\nGENERAL_END\n" +
                 Scene("MAIN", "LINKBACK(\"TWO\")\nONENTER(S(G!A!V4)=G!A!V4+1)\nONWHILE(S(G!A!V5)=G!A!V5+1)\nONEXIT(S(G!A!V6)=10)") + Scene("TWO", ""));
             double[] g = null;
             AppRun r = AppRun.Start(new[] { "PATH:" + d }, (a, step) =>
             {
                 Scene s = MainFrm.ActualScene;
                 if (s == null) return;
-                if (step == 22) { g = Enumerable.Range(1, 6).Select(i => G(s, "G!A!V" + i)).ToArray(); AppRun.Key(s, Keys.Escape); }
+                if (step == 22) { g = Enumerable.Range(1, 7).Select(i => G(s, "G!A!V" + i)).ToArray(); AppRun.Key(s, Keys.Escape); }
                 if (step > 22 && s.MySceneName == "TWO") { g[5] = G(s, "G!A!V6"); s.Close(); }
             }, 15000);
             Assert.Null(r.Error);
@@ -177,12 +177,14 @@ namespace WELDEREN.Tests
             Assert.Equal(1, g[3]);
             Assert.InRange(g[4], 2, 6);
             Assert.Equal(10, g[5]);
+            Assert.Equal(0, g[6]);
         }
 
         [Fact]
         public void Job12_GlobalsAndDefinitionsKeptForNextStart()
         {
-            string d = AppRun.Dir("ALMERIA_SCENES.VIS", Scene("MAIN", "ONENTER(S(G!A!V1)=G!A!V1+42,S(DEF!T!MODE)=\"auto\")"));
+            string d = AppRun.Dir("ALMERIA_SCENES.VIS", Scene("MAIN", "ONENTER(S(G!A!V1)=G!A!V1+42,S(DEF!T!MODE)=\"auto\")"),
+                "ALMERIA_DEFS.CFG", "EMPTY=\nNOTE=\"one\ntwo\nthree\"\n");
             string seen = "";
             for (int run = 0; run < 2; run++)
             {
@@ -191,11 +193,11 @@ namespace WELDEREN.Tests
                     Scene s = MainFrm.ActualScene;
                     if (s == null) return;
                     if (step == 2) { seen += G(s, "G!A!V1") + " "; Past(s, "GlobalCheck"); Past(s.MyGlobal, "DEFSaveTime"); }
-                    if (step == 4) { double v = 0; string t = ""; new Expression(s.MyGlobal, null).EvalExpression(0, "DEF!T!MODE", ref v, ref t); seen += t + " "; s.Close(); }
+                    if (step == 4) { double v = 0; string t = ""; new Expression(s.MyGlobal, null).EvalExpression(0, "DEF!T!MODE", ref v, ref t); seen += t + " "; new Expression(s.MyGlobal, null).EvalExpression(0, "DEF!T!NOTE", ref v, ref t); seen += t + " "; s.Close(); }
                 }, 15000);
                 Assert.Null(r.Error);
             }
-            Assert.Equal("42 auto 84 auto ", seen);
+            Assert.Equal("42 auto one\ntwo\nthree 84 auto one\ntwo\nthree ", seen);
             Assert.True(File.Exists(d + "ALMERIA_DEFS.CFG") && File.Exists(d + "ALMERIA_GLOBALS.CFG"));
         }
 
