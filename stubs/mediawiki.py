@@ -1,6 +1,6 @@
 #!/usr/bin/env python3
 # Stand-in for a MediaWiki server (its api.php in the default "xmlfm" format, and index.php/<page>)
-# as the WIKI* methods of Global.5.cs speak to it: two-step login with token and session cookie,
+# as the WIKI* methods of Global.Wiki.cs speak to it: two-step login with token and session cookie,
 # query for an edit token, edit (replace the page, or add a section), parse, query revisions, and
 # reading the rendered page. Pages are kept in memory while it runs.
 # Usage: python3 mediawiki.py USER PASSWORD  -- listens on a free port of 127.0.0.1, prints the port.
