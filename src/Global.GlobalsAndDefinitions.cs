@@ -201,10 +201,7 @@ namespace WELDEREN
 											break; // salida del while
 										}
 										else
-											if (MyReadLine.Length > 0)
-												MyDEF.TxtValue += "\n" + MyReadLine; // sumo siguiente línea completa
-											else
-												MyDEF.TxtValue += "\n";
+											MyDEF.TxtValue += "\n" + MyReadLine; // sumo siguiente línea completa
 
 									}
 								}

@@ -1380,10 +1380,6 @@ namespace WELDEREN
                         {
                             entry.Name = newname;
                         }
-                        else
-                        {
-                            entry.Name = enName.Text;
-                        }
 
                         // Update button image
                         entry.ButtonImage = enButton.Text;
