@@ -63,13 +63,13 @@ namespace WELDEREN
 
         /// <summary>
         /// Moves back by one page. Going below zero jumps to the last page start. Example: 23
-        /// entries with a distance of 10 give 23 / 10 * 10 = 20.
+        /// entries with a distance of 10 give (23 - 1) / 10 * 10 = 20.
         /// </summary>
         public void Prev(int ADistance)
         {
             ListIndex = ListIndex - ADistance;
             if (ListIndex < 0)
-                ListIndex = MyGroupList.Count / ADistance * ADistance;
+                ListIndex = (MyGroupList.Count - 1) / ADistance * ADistance;
         }
 
         /// <summary>
@@ -633,8 +633,8 @@ namespace WELDEREN
                 for (int MyIndex = 0; MyIndex < MyList.Count; MyIndex++)
                 {
                     ListEntry MyEntry = (ListEntry)MyList[MyIndex];
-                    MyWrite.WriteLine("NAME=" + MyEntry.Name);
-                    MyWrite.WriteLine("SORTNAME=" + MyEntry.SortName);
+                    MyWrite.WriteLine("NAME=" + MyEntry.Name.Replace("\n", "\\n"));
+                    MyWrite.WriteLine("SORTNAME=" + MyEntry.SortName.Replace("\n", "\\n"));
                     MyWrite.WriteLine("ATTRIBUTE=" + MyEntry.Attribut);
                     MyWrite.WriteLine("CMD=" + MyEntry.Command);
                     MyWrite.WriteLine("GROUPS=" + MyEntry.Groups);

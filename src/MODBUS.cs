@@ -586,15 +586,15 @@ DateTime NextCyclicRead = DateTime.Now;
               {
                  DbgLog("Timeout", true);
                  TimeoutCount++;
-                 // Only the third consecutive timeout closes the socket. Earlier ones just finish
-                 // the request so that polling can continue.
+                 // Only the third consecutive timeout closes the socket. Earlier ones end the
+                 // request as failed so that polling can continue.
                  if( TimeoutCount > 2 )
                  {
                     s = 10000;
                  }
                  else
                  {
-                    s = 30;
+                    s = 40;
                  }
               }
       break;
@@ -611,7 +611,7 @@ DateTime NextCyclicRead = DateTime.Now;
       case 40: // failed reply
                TXStart = false;
                TXRequest = MODBUS_Requests.NONE;
-               // TXFinished stays false, so a rejected reply is never reported as OK.
+               // TXFinished stays false, so a rejected or unanswered request is never reported as OK.
                TXFinished = false;
                s = 10;
       break;

@@ -90,7 +90,7 @@ namespace WELDEREN
                 timeout[i] = 0;
             }
 
-            IPAddress ipAo = System.Net.IPAddress.Any;
+            IPAddress ipAo = new IPAddress(LastTime);
             TcpListener tcp = new TcpListener(ipAo, MyPort);
             try
             {

@@ -90,7 +90,7 @@ namespace WELDEREN
                 Timeout[i] = 0;
                 Request[i] = "";
                 }
-            IPAddress MyAddress = IPAddress.Any;
+            IPAddress MyAddress = new IPAddress(Req);
             TcpListener MyListener = new TcpListener(MyAddress, MyPort);
             MyListener.Start();
             try
@@ -175,7 +175,7 @@ namespace WELDEREN
                                                     {
                                                     if (ClientSocket[i] != null)
                                                         {
-                                                        ClientSocket[i].Shutdown(SocketShutdown.Both);
+                                                        ClientSocket[i].Close();
                                                         ClientSocket[i]=null;
                                                         }
                                                     ClientSocket[i] = null;
@@ -198,7 +198,7 @@ namespace WELDEREN
                                                     {
                                                     if (ClientSocket[i] != null)
                                                         {
-                                                        ClientSocket[i].Shutdown(SocketShutdown.Both);
+                                                        ClientSocket[i].Close();
                                                         ClientSocket[i]=null;
                                                         }
                                                     ClientSocket[i] = null;
@@ -214,7 +214,7 @@ namespace WELDEREN
                                 {
                                 if (ClientSocket[i] != null)
                                     {
-                                    ClientSocket[i].Shutdown(SocketShutdown.Both);
+                                    ClientSocket[i].Close();
                                     ClientSocket[i]=null;
                                     }
                                 ClientSocket[i] = null;

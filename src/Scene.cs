@@ -135,8 +135,7 @@ namespace WELDEREN
 			this.BackColor = MyScene.BackColor;
 
 			this.Location = new System.Drawing.Point(MyGlobal.Cfg.L, MyGlobal.Cfg.T);
-			// The width is the configured X minus 500.
-			this.Size = new System.Drawing.Size(MyGlobal.Cfg.X-500, MyGlobal.Cfg.Y);
+			this.Size = new System.Drawing.Size(MyGlobal.Cfg.X, MyGlobal.Cfg.Y);
 
 			this.BringToFront();
 			this.Refresh();
@@ -397,7 +396,6 @@ namespace WELDEREN
 			{
 				if(AktTime < MyScene.NextUpdate)
 				{
-					FirstRun=false;
 					this.ResumeLayout();
 					return;
 				}
@@ -754,12 +752,11 @@ namespace WELDEREN
 										WELDEREN.List list=(List)MyGlobal.MyLISTs[ilist];
 										WELDEREN.ImageButton btn =(WELDEREN.ImageButton)this.Controls[AktControl];
 										list.getImage(ientr, ref image);
-										// The list returns a new copy each time and the button
-										// holds a copy, so this reference test is true almost
-										// every time. In practice the image is reassigned on each
-										// pass.
-										if(btn.Image!=image) // set only on change
+										// The button holds a copy, so the list's image it was
+										// copied from is kept in Tag to see a change.
+										if(btn.Image!=image && (btn.Tag!=image || image==null)) // set only on change
 										{
+											btn.Tag=image;
 											// The image is copied into a new Bitmap, so the button
 											// never shares the list's Image object.
 											if(image==null)
@@ -799,8 +796,9 @@ namespace WELDEREN
 										WELDEREN.ImageButton btn =(WELDEREN.ImageButton)this.Controls[AktControl];
 
 										list.getFavImage(ientr, ref image);
-										if(btn.Image!=image) // set only on change
+										if(btn.Image!=image && (btn.Tag!=image || image==null)) // set only on change
 										{
+											btn.Tag=image;
 											if(image==null)
 											{
 												btn.Image = null;
@@ -990,9 +988,9 @@ namespace WELDEREN
 					// no controls, wait for next tick
 					timer1.Enabled = true;
 				}
+				if(FirstRun==true) FirstRun=false;
 			}
 
-			if(FirstRun==true) FirstRun=false;
 			this.ResumeLayout();
 		}
 		// *****************************************************************************************************

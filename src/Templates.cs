@@ -513,6 +513,7 @@ namespace WELDEREN
 			top.t = 0;
 			for (i = 0; i < zn; i++)
 			{
+				ib = null;
 				if (FindEntry(MyGlobal.names[i], MyScene, ref entry))
 				{
 					// Uses the configured border instead of ox, because the header has already
@@ -558,10 +559,10 @@ namespace WELDEREN
 						ib = GenListField(MyForm, MyScene, entry, x0, y_pos, cx, y0 - MyScene.BorderY, top);
 						break;
 					case NewEntryTypes.ET_INVISIBLE:
-						ib = GenListField(MyForm, MyScene, entry, x0, y_pos, cx, y0 - MyScene.BorderY, top);
+						ib = GenInvisibleField(MyForm, MyScene, entry, x0, y_pos, cx, y0 - MyScene.BorderY, top);
 						break;
 					case NewEntryTypes.ET_FRAME:
-						ib = GenListField(MyForm, MyScene, entry, x0, y_pos, cx, y0 - MyScene.BorderY, top);
+						ib = GenFrameField(MyForm, MyScene, entry, x0, y_pos, cx, y0 - MyScene.BorderY, top);
 						break;
 					}
 				}
@@ -655,10 +656,10 @@ namespace WELDEREN
 							ib = GenListField(MyForm, MyScene, entry, x, y_pos, cx, cy, top);
 							break;
 						case NewEntryTypes.ET_INVISIBLE:
-							ib = GenListField(MyForm, MyScene, entry, x, y_pos, cx, cy, top);
+							ib = GenInvisibleField(MyForm, MyScene, entry, x, y_pos, cx, cy, top);
 							break;
 						case NewEntryTypes.ET_FRAME:
-							ib = GenListField(MyForm, MyScene, entry, x, y_pos, cx, cy, top);
+							ib = GenFrameField(MyForm, MyScene, entry, x, y_pos, cx, cy, top);
 							break;
 						}
 					}
@@ -698,6 +699,7 @@ namespace WELDEREN
 
 			for (i = 0; i < zn; i++)
 			{
+				ib = null;
 				if (FindEntry(MyGlobal.names[i], MyScene, ref entry))
 				{
 					x0 = MyGlobal.Cfg.ScreenBorderX + MyScene.Frame;
@@ -739,10 +741,10 @@ namespace WELDEREN
 						ib = GenListField(MyForm, MyScene, entry, x0, y_pos, cx, y0 - MyScene.BorderY, top);
 						break;
 					case NewEntryTypes.ET_INVISIBLE:
-						ib = GenListField(MyForm, MyScene, entry, x0, y_pos, cx, y0 - MyScene.BorderY, top);
+						ib = GenInvisibleField(MyForm, MyScene, entry, x0, y_pos, cx, y0 - MyScene.BorderY, top);
 						break;
 					case NewEntryTypes.ET_FRAME:
-						ib = GenListField(MyForm, MyScene, entry, x0, y_pos, cx, y0 - MyScene.BorderY, top);
+						ib = GenFrameField(MyForm, MyScene, entry, x0, y_pos, cx, y0 - MyScene.BorderY, top);
 						break;
 					}
 				}
@@ -831,10 +833,10 @@ namespace WELDEREN
 							ib = GenListField(MyForm, MyScene, entry, x, y_pos, cx, cy, top);
 							break;
 						case NewEntryTypes.ET_INVISIBLE:
-							ib = GenListField(MyForm, MyScene, entry, x, y_pos, cx, cy, top);
+							ib = GenInvisibleField(MyForm, MyScene, entry, x, y_pos, cx, cy, top);
 							break;
 						case NewEntryTypes.ET_FRAME:
-							ib = GenListField(MyForm, MyScene, entry, x, y_pos, cx, cy, top);
+							ib = GenFrameField(MyForm, MyScene, entry, x, y_pos, cx, cy, top);
 							break;
 						}
 					}
@@ -929,11 +931,11 @@ namespace WELDEREN
 						MyForm.Controls.Add(ib);
 						break;
 					case NewEntryTypes.ET_INVISIBLE:
-						ib = GenListField(MyForm, MyScene, e, x0, oy + cy, cx, fy + 2 * MyScene.BorderY, top);
+						ib = GenInvisibleField(MyForm, MyScene, e, x0, oy + cy, cx, fy + 2 * MyScene.BorderY, top);
 						MyForm.Controls.Add(ib);
 						break;
 					case NewEntryTypes.ET_FRAME:
-						ib = GenListField(MyForm, MyScene, e, x0, oy + cy, cx, fy + 2 * MyScene.BorderY, top);
+						ib = GenFrameField(MyForm, MyScene, e, x0, oy + cy, cx, fy + 2 * MyScene.BorderY, top);
 						MyForm.Controls.Add(ib);
 						break;
 					}
@@ -4264,7 +4266,7 @@ namespace WELDEREN
 				ib.Size = new System.Drawing.Size(MyEntry.w, MyEntry.h);
 				ib.Location = new System.Drawing.Point(ox + MyEntry.l, oy + MyEntry.t);
 			}
-			else if ((MyEntry.rl != 0) && (MyEntry.rh != 0))
+			else if ((MyEntry.rw != 0) && (MyEntry.rh != 0))
 			{
 				ib.Size = new System.Drawing.Size(MyEntry.rw, MyEntry.rh);
 				ib.Location = new System.Drawing.Point(ox + LastEntry.l + MyEntry.rl, oy + LastEntry.t + MyEntry.rt);
@@ -4575,7 +4577,7 @@ namespace WELDEREN
 				ib.Size = new System.Drawing.Size(MyEntry.w, MyEntry.h);
 				ib.Location = new System.Drawing.Point(ox + MyEntry.l, oy + MyEntry.t);
 			}
-			else if ((MyEntry.rl != 0) && (MyEntry.rh != 0))
+			else if ((MyEntry.rw != 0) && (MyEntry.rh != 0))
 			{
 				ib.Size = new System.Drawing.Size(MyEntry.rw, MyEntry.rh);
 				ib.Location = new System.Drawing.Point(ox + LastEntry.l + MyEntry.rl, oy + LastEntry.t + MyEntry.rt);
@@ -5334,7 +5336,7 @@ namespace WELDEREN
 				ib.Size = new System.Drawing.Size(MyEntry.w, MyEntry.h);
 				ib.Location = new System.Drawing.Point(ox + MyEntry.l, oy + MyEntry.t);
 			}
-			else if ((MyEntry.rl != 0) && (MyEntry.rh != 0))
+			else if ((MyEntry.rw != 0) && (MyEntry.rh != 0))
 			{
 				ib.Size = new System.Drawing.Size(MyEntry.rw, MyEntry.rh);
 				ib.Location = new System.Drawing.Point(ox + LastEntry.l + MyEntry.rl, oy + LastEntry.t + MyEntry.rt);

@@ -88,7 +88,7 @@ namespace WELDEREN
                 line[n] = "";
             }
 
-            IPAddress MyAddress = IPAddress.Any;
+            IPAddress MyAddress = new IPAddress(idx);
             TcpListener server = new TcpListener(MyAddress, MyPort);
             server.Start();
             try
@@ -165,6 +165,7 @@ namespace WELDEREN
                                                         answer = HandleCommands(n, line[n]);
                                                         line[n] = "";
                                                         Log("TX:" + answer);
+                                                        Array.Resize(ref bytes, Math.Max(bytes.Length, Encoding.ASCII.GetByteCount(answer) + 2));
                                                         l = Encoding.ASCII.GetBytes(answer, 0, answer.Length, bytes, 0);
                                                         try
                                                         {
@@ -174,7 +175,7 @@ namespace WELDEREN
                                                         {
                                                             if (s[n] != null)
                                                             {
-                                                                s[n].Shutdown(SocketShutdown.Both);
+                                                                s[n].Close();
                                                                 s[n] = null;
                                                             }
                                                             s[n] = null;
@@ -188,6 +189,7 @@ namespace WELDEREN
                                                 {
                                                     answer = HandleRequest(n, line[n]);
                                                     line[n] = "";
+                                                    Array.Resize(ref bytes, Math.Max(bytes.Length, Encoding.UTF8.GetByteCount(answer) + 2));
                                                     l = Encoding.UTF8.GetBytes(answer, 0, answer.Length, bytes, 0);
                                                     bytes[l++] = 0;
                                                     bytes[l++] = 0;
@@ -199,7 +201,7 @@ namespace WELDEREN
                                                     {
                                                         if (s[n] != null)
                                                         {
-                                                            s[n].Shutdown(SocketShutdown.Both);
+                                                            s[n].Close();
                                                             s[n] = null;
                                                         }
                                                         s[n] = null;
@@ -212,6 +214,7 @@ namespace WELDEREN
                                                 {
                                                     answer = HandleRequest(n, line[n]);
                                                     line[n] = "";
+                                                    Array.Resize(ref bytes, Math.Max(bytes.Length, Encoding.Unicode.GetByteCount(answer) + 2));
                                                     l = Encoding.Unicode.GetBytes(answer, 0, answer.Length, bytes, 0);
                                                     bytes[l++] = 0;
                                                     bytes[l++] = 0;
@@ -223,7 +226,7 @@ namespace WELDEREN
                                                     {
                                                         if (s[n] != null)
                                                         {
-                                                            s[n].Shutdown(SocketShutdown.Both);
+                                                            s[n].Close();
                                                             s[n] = null;
                                                         }
                                                         s[n] = null;
@@ -236,6 +239,7 @@ namespace WELDEREN
                                                 {
                                                     answer = HandleRequest(n, line[n]);
                                                     line[n] = "";
+                                                    Array.Resize(ref bytes, Math.Max(bytes.Length, Encoding.ASCII.GetByteCount(answer) + 2));
                                                     l = Encoding.ASCII.GetBytes(answer, 0, answer.Length, bytes, 0);
                                                     bytes[l++] = 0;
                                                     try
@@ -246,7 +250,7 @@ namespace WELDEREN
                                                     {
                                                         if (s[n] != null)
                                                         {
-                                                            s[n].Shutdown(SocketShutdown.Both);
+                                                            s[n].Close();
                                                             s[n] = null;
                                                         }
                                                         s[n] = null;
@@ -263,7 +267,7 @@ namespace WELDEREN
                             {
                                 if (s[n] != null)
                                 {
-                                    s[n].Shutdown(SocketShutdown.Both);
+                                    s[n].Close();
                                     s[n] = null;
                                 }
                                 s[n] = null;
@@ -420,6 +424,7 @@ namespace WELDEREN
                 Scanner scan = new Scanner();
                 scan.Load(Line);
                 scan.ScanInteger(ref n);
+                if (n < 0 || n >= TP.Length) return "ERR";
                 v = TP[n] >> 16;
                 return "CLOCK:GETTPWEEK" + n.ToString() + ":" + v.ToString();
             }
@@ -431,6 +436,7 @@ namespace WELDEREN
                 Scanner scan = new Scanner();
                 scan.Load(Line);
                 scan.ScanInteger(ref n);
+                if (n < 0 || n >= TP.Length) return "ERR";
                 v = TP[n] & 0xffff;
                 return "CLOCK:GETTPTIME" + n.ToString() + ":" + v.ToString();
             }
@@ -441,6 +447,7 @@ namespace WELDEREN
                 Scanner scan = new Scanner();
                 scan.Load(Line);
                 scan.ScanInteger(ref n);
+                if (n < 0 || n >= TP.Length) return "ERR";
                 scan.ScanToken(":");
                 scan.ScanInteger(ref p);
                 TP[n] = (TP[n] & 0xffff) | (uint)(p << 16);
@@ -453,6 +460,7 @@ namespace WELDEREN
                 Scanner scan = new Scanner();
                 scan.Load(Line);
                 scan.ScanInteger(ref n);
+                if (n < 0 || n >= TP.Length) return "ERR";
                 scan.ScanToken(":");
                 scan.ScanInteger(ref p);
                 TP[n] = (TP[n] & 0xffff0000) | (uint)p;
@@ -465,6 +473,7 @@ namespace WELDEREN
                 Scanner scan = new Scanner();
                 scan.Load(Line);
                 scan.ScanInteger(ref n);
+                if (n < 0 || n >= TP.Length) return "ERR";
                 scan.ScanToken(":");
                 scan.ScanInteger(ref p);
                 TP[n] |= (uint)1 << p;
@@ -477,6 +486,7 @@ namespace WELDEREN
                 Scanner scan = new Scanner();
                 scan.Load(Line);
                 scan.ScanInteger(ref n);
+                if (n < 0 || n >= TP.Length) return "ERR";
                 scan.ScanToken(":");
                 scan.ScanInteger(ref p);
                 TP[n] &= ~(uint)((uint)1 << p);
@@ -610,7 +620,8 @@ namespace WELDEREN
                 }
                 return Header + "ERR:" + Line1 + "\r";
             }
-            int n = System.Convert.ToInt32(Source);
+            int n;
+            int.TryParse(Source, out n);
             if (n >= 1 && n <= 16)
             {
                 if (Cmd == "TYPE" || Cmd == "TYP") return Header + "TYPE:ALMERIA-RS-ID1" + "\r";

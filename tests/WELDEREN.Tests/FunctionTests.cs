@@ -151,13 +151,13 @@ namespace WELDEREN.Tests
         {
             string entry = "NAME={0}\nPARAMB={1}\nPRIORITY=0\n";
             string dir = AppRun.Dir("ALMERIA_SCENES.VIS", "LIST(\"NAMES.LST\",0)\n" + Scene("MAIN",
-                "    ONENTER(S(G!T!V1)=LIST(0;\"NAME\";0), S(G!A!V1)=LIST(0,\"PARAMB\",0), LISTDO(0;\"NEXT\";1), S(G!T!V2)=LIST(0;\"NAME\";0))\n"),
+                "    ONENTER(S(G!T!V1)=LIST(0;\"NAME\";0), S(G!A!V1)=LIST(0,\"PARAMB\",0), LISTDO(0;\"NEXT\";1), S(G!T!V2)=LIST(0;\"NAME\";0), LISTDO(0;\"PREV\";2), S(G!T!V3)=LIST(0;\"NAME\";0))\n"),
                 "NAMES.LST", string.Format(entry, "Beta", 2) + string.Format(entry, "Alpha", 1));
             string[] got = null;
             double b = 0;
-            AppRun r = OnMain(dir, sc => { got = new[] { sc.MyGlobal.GlobalStrings[1], sc.MyGlobal.GlobalStrings[2] }; b = sc.MyGlobal.GlobalValues[1]; });
+            AppRun r = OnMain(dir, sc => { got = new[] { sc.MyGlobal.GlobalStrings[1], sc.MyGlobal.GlobalStrings[2], sc.MyGlobal.GlobalStrings[3] }; b = sc.MyGlobal.GlobalValues[1]; });
             Assert.Null(r.Error);
-            Assert.Equal(new[] { "Alpha", "Beta" }, got);
+            Assert.Equal(new[] { "Alpha", "Beta", "Alpha" }, got);
             Assert.Equal(1, b);
         }
 

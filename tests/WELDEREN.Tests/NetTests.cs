@@ -107,6 +107,12 @@ namespace WELDEREN.Tests
             string got = null;
             Thread t = Client(port, c =>
             {
+                using (Socket gone = Connect(port))
+                {
+                    gone.LingerState = new LingerOption(true, 0);
+                    gone.Send(Encoding.ASCII.GetBytes("<policy-file-request/>\0"));
+                }
+                Thread.Sleep(300);
                 got = Ask(c, "<policy-file-~request/>\0", "\0");
                 Thread.Sleep(500);
                 byte[] b = new byte[4096];
@@ -141,8 +147,8 @@ namespace WELDEREN.Tests
         public void TextServer_DoGotoPageDefsAndUnknownCommand()
         {
             int port = AppRun.FreePort();
-            string[] a = new string[6];
-            string err = null, hour = null;
+            string[] a = new string[8];
+            string err = null, hour = null, x = new string('x', 2100);
             Thread t = Client(port, c =>
             {
                 hour = DateTime.Now.ToString("HH");
@@ -152,6 +158,8 @@ namespace WELDEREN.Tests
                 a[1] = Ask(c, "ALMERIA:SETTEXTDEFNETVAL:\"hello\"\0", "\0");
                 a[2] = Ask(c, "ALMERIA:GETTEXTDEFNETVAL\0", "\0");
                 a[3] = Ask(c, "ALMERIA:NOSUCH\0", "\0");
+                a[6] = Ask(c, "CLOCK:GETTPWEEK100\0", "\0");
+                a[7] = Ask(c, "ALMERIA:DO:\"" + x + "\"\0", "\0");
                 a[4] = Ask(c, "ALMERIA:GOTOPAGE:TWO\0", "\0");
             }, e => err = e);
             bool two = false;
@@ -159,23 +167,25 @@ namespace WELDEREN.Tests
             Assert.Null(err);
             Assert.Contains(a[5].Substring(10, 2), hour);
             Assert.Equal(new[] { "3\0", "ALMERIA:SETTEXTDEFNETVAL:\"hello\"\0", "ALMERIA:GETTEXTDEFNETVAL:\"hello\"\0", "ERR\0", "OK\0" }, a.Take(5));
+            Assert.Equal(new[] { "ERR\0", "\"" + x + "\"\0" }, a.Skip(6));
         }
 
         [Fact]
         public void TextServer_LineProtocol_KeepsTheWholeArgument()
         {
             int port = AppRun.FreePort();
-            string[] a = new string[3];
+            string[] a = new string[4];
             string err = null;
             Thread t = Client(port, c =>
             {
+                a[3] = Ask(c, "#X1,TYP\r", "\r");
                 a[0] = Ask(c, "#255,SETBOXNAME:ABC\r", "\r");
                 a[1] = Ask(c, "#255,BOXNAME\r", "\r");
                 a[2] = Ask(c, "#255,NOSUCH\r", "\r");
             }, e => err = e);
             Assert.Null(Run("TEXTTCP(" + port + ",10)", "", s => !t.IsAlive));
             Assert.Null(err);
-            Assert.Equal(new[] { "#255,OK\r", "#255,BOXNAME:ABC\r", "#255,ERR:NOSUCH\r" }, a);
+            Assert.Equal(new[] { "#255,OK\r", "#255,BOXNAME:ABC\r", "#255,ERR:NOSUCH\r", "#X1,ERR:TYP\r" }, a);
         }
 
         [Fact]

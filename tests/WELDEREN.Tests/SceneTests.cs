@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -133,6 +134,65 @@ namespace WELDEREN.Tests
             }, 20000);
             Assert.Null(r.Error);
             Assert.Equal("5 76 3 1 TWO MAIN", log);
+        }
+
+        [Fact]
+        public void Job7_RelativeEntriesFollowThePrevious_MenuFrameIsAFrame_MenuGapKeepsOneKeyHandler()
+        {
+            string d = AppRun.Dir("ALMERIA_SCENES.VIS",
+                Scene("MAIN", "LINKBACK(\"TWO\")\n" + Entry("TEXT", "10,10,100,40", "CAPTION(\"a\")") +
+                    Entry("LIST", "0,0,0,0", "RELATIVE(0,50,200,40)\nCAPTION(\"l\")") + Entry("INVISIBLE", "0,0,0,0", "RELATIVE(0,50,80,30)\nCAPTION(\"i\")") +
+                    Entry("FRAME", "0,0,0,0", "RELATIVE(0,40,60,20)\nCAPTION(\"f\")")) +
+                Scene("TWO", "LINKBACK(\"THREE\")\n" + Entry("FRAME", "0,0,0,0", "CAPTION(\"mf\")"), "MENU.1") +
+                Scene("THREE", "LINKBACK(\"MAIN\")\n" + Entry("PUSHBUTTON", "0,0,0,0", "CAPTION(\"u1\")") +
+                    Entry("PUSHBUTTON", "0,0,0,0", "CAPTION(\"u3\")").Replace("\"+\"", "\"++\""), "UBIQ230.MENU.1COL"));
+            string log = "";
+            AppRun r = AppRun.Start(new[] { "PATH:" + d }, (a, step) =>
+            {
+                Scene s = MainFrm.ActualScene;
+                if (s == null || step < 3) return;
+                if (s.MySceneName == "MAIN" && log == "")
+                {
+                    Point at = Btn(s, "a").Location;
+                    log = string.Join(" ", new[] { "l", "i", "f" }.Select(t => { Rectangle b = Btn(s, t).Bounds; return (b.X - at.X) + "," + (b.Y - at.Y) + "," + b.Width + "," + b.Height; }));
+                    AppRun.Key(s, Keys.Escape);
+                }
+                if (s.MySceneName == "TWO" && !log.Contains("TWO"))
+                {
+                    log += " TWO " + Btn(s, "mf").Border + " " + (Btn(s, "mf").ImageAlign == "LIST");
+                    AppRun.Key(s, Keys.Escape);
+                }
+                if (s.MySceneName == "THREE" && !log.Contains("THREE"))
+                {
+                    object keyDown = typeof(Control).GetField("KeyDownEvent", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                    log += " THREE " + ((System.ComponentModel.EventHandlerList)typeof(System.ComponentModel.Component).GetProperty("Events", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Btn(s, "u1"), null))[keyDown].GetInvocationList().Length;
+                    AppRun.Key(Btn(s, "u1"), Keys.Escape);
+                }
+                if (log.Contains("THREE") && s.MySceneName == "MAIN") { log += " MAIN"; s.Close(); }
+            }, 20000);
+            Assert.Null(r.Error);
+            Assert.Equal("0,50,200,40 0,100,80,30 0,140,60,20 TWO True False THREE 1 MAIN", log);
+        }
+
+        [Fact]
+        public void Job7_SceneWithUpdateTimeShownAgain_ShowsTheValueAgain()
+        {
+            string d = AppRun.Dir("ALMERIA_SCENES.VIS", Scene("MAIN", "UPDATE(300)\nLINKBACK(\"TWO\")\nONENTER(S(G!A!V2)=40)\n" +
+                Entry("SLIDERBUTTON", "10,60,200,40", "CAPTION(\"s\")\nEXPRESSION(G!A!V2)")) + Scene("TWO", "LINKBACK(\"MAIN\")"));
+            string log = "";
+            Scene last = null;
+            int from = 0;
+            AppRun r = AppRun.Start(new[] { "PATH:" + d }, (a, step) =>
+            {
+                Scene s = MainFrm.ActualScene;
+                if (s == null) return;
+                if (s != last) { last = s; from = step; }
+                if (step - from != 4) return;
+                if (s.MySceneName == "MAIN") log += Btn(s, "s").DblValue + " ";
+                if (log.Length > 3) s.Close(); else AppRun.Key(s, Keys.Escape);
+            }, 15000);
+            Assert.Null(r.Error);
+            Assert.Equal("40 40 ", log);
         }
 
         [Fact]
@@ -302,24 +362,32 @@ namespace WELDEREN.Tests
                     "SETVALUE(S(G!A!V1)=ME!A!VALUE,LISTDO(0;\"COMMAND\";ME!A!VALUE;5))") +
                 Entry("TEXT", "10,200,50,50", "CAPTION(\"pic\")\nIMAGECHANGE(L_IMG(0;1))") +
                 Entry("TEXT", "70,200,50,50", "CAPTION(\"fav\")\nIMAGECHANGE(L_FAVOURITEIMG(0;0))")),
-                "NAMES.LST", "NAME=Alpha\nPARAMA=@G!A!V1*3\nPRIORITY=1\nNAME=Bravo\nVISIBLE=NO\nPRIORITY=2\nNAME=Charlie\nIMAGE=c.bmp\n" +
+                "NAMES.LST", "NAME=Al\\npha\nPARAMA=@G!A!V1*3\nPRIORITY=1\nNAME=Bravo\nVISIBLE=NO\nPRIORITY=2\nNAME=Charlie\nIMAGE=c.bmp\n" +
                 "CMD=@S(G!A!V2)=ME!A!VALUE*2\nPARAMA=7\nFAVOURITE=YES\nPRIORITY=3\n");
             Picture(d, "c.bmp", 7, 5);
             string log = null;
+            System.Drawing.Image shown = null;
             AppRun r = AppRun.Start(new[] { "PATH:" + d }, (a, step) =>
             {
                 Scene s = MainFrm.ActualScene;
                 if (s == null || step < 3) return;
+                if (shown != null)
+                {
+                    log += Btn(s, "pic").Image == shown ? " kept" : " new";
+                    G(s, "LISTDO(0;\"SAVE\")");
+                    AppRun.Key(s, Keys.Escape);
+                    return;
+                }
                 ImageButton l = s.Controls.OfType<ImageButton>().First(b => b.entry.Typ == NewEntryTypes.ET_LIST);
                 int y = l.BorderY + (int)(l.ListHeigth * 1.5);
                 Click(l, 10, y);
                 log = l.Text + " " + l.DblValue + " " + G(s, "G!A!V1") + " " + G(s, "G!A!V2") + " " + G(s, "LIST(0;\"PARAMA\";1)");
                 foreach (ImageButton p in new[] { Btn(s, "pic"), Btn(s, "fav") }) log += " " + (p.Image == null ? "none" : p.Image.Width + "x" + p.Image.Height);
-                G(s, "LISTDO(0;\"SAVE\")");
-                AppRun.Key(s, Keys.Escape);
+                shown = Btn(s, "pic").Image;
             }, 15000);
             Assert.Null(r.Error);
-            Assert.Equal("Alpha;Charlie 1 1 10 7 7x5 7x5", log);
+            Assert.Equal("Al\npha;Charlie 1 1 10 7 7x5 7x5 kept", log);
+            Assert.Contains("NAME=Al\\npha\nSORTNAME=Al\\npha\n", File.ReadAllText(d + "NAMES.LST").Replace("\r", ""));
             Assert.Contains("PARAMA=@G!A!V1*3\n", File.ReadAllText(d + "NAMES.LST").Replace("\r", ""));
         }
 
